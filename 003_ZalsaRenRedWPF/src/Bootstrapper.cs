@@ -1,6 +1,6 @@
 using System.Windows;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
 using Microsoft.Practices.Prism.Modularity;
 using ZalsaRen.Red.WPF.Module;
 using Microsoft.Practices.Prism.UnityExtensions;

@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace ZalsaRen.Red.WPF.Module.Infrastructure
 {

@@ -11,7 +11,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism.Regions;
 
 namespace ZalsaRen.Red.WPF.Module.ViewModels

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.PubSubEvents;
 using ZalsaRen.Red.WPF.Module.Models;
 using ZalsaRen.Red.WPF.Module.Helpers;
