@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZalsaRen.Red.Common.BusinessModel
+{
+    /// <summary>
+    /// A highlight or note in a title.
+    /// </summary>
+    public class Annotation
+    {
+        /// <summary>The annotation id.</summary>
+        public Guid AnnotationCode { get; set; }
+
+        /// <summary>The title id.</summary>
+        public int BookId { get; set; }
+
+        /// <summary>The TOC entry it sits in.</summary>
+        public int TocId { get; set; }
+
+        /// <summary>Highlight or Note.</summary>
+        public AnnotationType Type { get; set; }
+
+        /// <summary>When it was last changed, in UTC.</summary>
+        public DateTime UpdatedTime { get; set; }
+
+        /// <summary>The note text.</summary>
+        public string NoteText { get; set; }
+
+        /// <summary>The highlighted text.</summary>
+        public string HighlightText { get; set; }
+
+        /// <summary>Ids of its tags.</summary>
+        public List<Guid> CategoryTagIDs { get; set; }
+
+        /// <summary>Its tags.</summary>
+        public List<AnnotationTag> CategoryTags { get; set; }
+
+        /// <summary>Whether it is still tied to a document location.</summary>
+        public AnnotationStatusEnum Status { get; set; }
+
+        /// <summary>The title name.</summary>
+        public string BookTitle { get; set; }
+
+        /// <summary>The guide card name.</summary>
+        public string GuideCardName { get; set; }
+
+        /// <summary>The TOC entry title.</summary>
+        public string TOCTitle { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using ZalsaRen.Red.Common.BusinessModel;
+
+namespace ZalsaRen.Red.Common.Services
+{
+    /// <summary>
+    /// The app's configuration shipped with the layer.
+    /// </summary>
+    public static class ConfigurationService
+    {
+        /// <summary>The countries data file, embedded in this assembly from Data/countries.json.</summary>
+        private const string CountriesResource = "ZalsaRen.Red.Common.Data.countries.json";
+
+        /// <summary>
+        /// Every country the service runs in, in the file's order. The list is never empty.
+        /// </summary>
+        public static List<Country> GetAllCountryMap()
+        {
+            using (var stream = typeof(ConfigurationService).Assembly.GetManifestResourceStream(CountriesResource))
+            using (var reader = new StreamReader(stream))
+            {
+                return JsonConvert.DeserializeObject<List<Country>>(reader.ReadToEnd());
+            }
+        }
+    }
+}
