@@ -16,6 +16,8 @@ namespace ZalsaRen.Red.Common.Business
         /// </summary>
         public event Action RecenthistoryChanged;
 
+        internal void RaiseRecenthistoryChanged() => RecenthistoryChanged?.Invoke();
+
         /// <summary>
         /// Deletes a title from this device.
         /// </summary>

@@ -46,5 +46,23 @@ namespace ZalsaRen.Red.Common.BusinessModel
 
         /// <summary>The TOC entry title.</summary>
         public string TOCTitle { get; set; }
+
+        /// <summary>The document id where the annotation starts.</summary>
+        public string StartDocId { get; set; }
+
+        /// <summary>The xpath of the start node in that document.</summary>
+        public string StartXpath { get; set; }
+
+        /// <summary>The character offset of the start in that node.</summary>
+        public int StartOffset { get; set; }
+
+        /// <summary>The document id where the annotation ends.</summary>
+        public string EndDocId { get; set; }
+
+        /// <summary>The xpath of the end node in that document.</summary>
+        public string EndXpath { get; set; }
+
+        /// <summary>The character offset of the end in that node.</summary>
+        public int EndOffset { get; set; }
     }
 }

@@ -42,6 +42,16 @@ namespace ZalsaRen.Red.Common.HelpClass
         /// </summary>
         private static readonly string[] layerTables =
         {
+            "CREATE TABLE IF NOT EXISTS [AnnotationTag] ([TagId] VARCHAR(36) NOT NULL PRIMARY KEY, " +
+            "[Email] NVARCHAR(50), [Title] NVARCHAR(200), [Color] VARCHAR(7), [SortOrder] INT)",
+            "CREATE TABLE IF NOT EXISTS [Annotation] ([AnnotationCode] VARCHAR(36) NOT NULL PRIMARY KEY, " +
+            "[Email] NVARCHAR(50), [BookId] INT, [TocId] INT, [Type] INT, [Status] INT, [HighlightText] NVARCHAR, " +
+            "[NoteText] NVARCHAR, [CategoryTagIDs] NVARCHAR, [BookTitle] NVARCHAR(500), [GuideCardName] NVARCHAR(500), " +
+            "[TOCTitle] NVARCHAR(500), [StartDocId] NVARCHAR(100), [StartXpath] NVARCHAR, [StartOffset] INT, " +
+            "[EndDocId] NVARCHAR(100), [EndXpath] NVARCHAR, [EndOffset] INT, [UpdatedTime] BIGINT)",
+            "CREATE TABLE IF NOT EXISTS [RecentHistory] ([RowId] INTEGER NOT NULL PRIMARY KEY AUTOINCREMENT, " +
+            "[Email] NVARCHAR(50), [BookId] INT, [DocId] NVARCHAR(100), [BookTitle] NVARCHAR(500), " +
+            "[TOCTitle] NVARCHAR(500), [VisitedTime] BIGINT)"
         };
 
         /// <summary>The one instance.</summary>
