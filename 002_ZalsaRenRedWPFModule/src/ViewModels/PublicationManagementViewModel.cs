@@ -238,8 +238,8 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             if (this.Publications != null)
             {
                 // Sets the field rather than the property so the saved mode is not written back
-                // and no reorder is triggered on arrival.
-                isGroupModeOn = AppServiceBase<SettingsUtil>.Instance.GetGroupMode();
+                // and no reorder is triggered on arrival; the view's switch is still notified.
+                SetProperty(ref isGroupModeOn, AppServiceBase<SettingsUtil>.Instance.GetGroupMode(), nameof(IsGroupModeOn));
                 this.PulicationGrouped();
             }
         }
