@@ -1,0 +1,1 @@
+/* Stand-in placeholder for the publisher's content service; the publications helper replaces it. */ namespace ContentServer { /** <summary>Maps the publication endpoints (none yet).</summary> */ public static class PublicationApi { /** <summary>Maps nothing yet.</summary> */ public static void Map(Microsoft.AspNetCore.Builder.WebApplication app, string dataDir) { } } }
