@@ -7,6 +7,7 @@ using Microsoft.Practices.Prism.UnityExtensions;
 using ZalsaRen.Red.Common;
 using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.Common.Interface;
+using ZalsaRen.Red.Common.Services;
 using ZalsaRen.Red.WPF.Module.Implementation;
 using Microsoft.Practices.Prism.PubSubEvents;
 
@@ -50,6 +51,7 @@ namespace ZalsaRen.Red.WPF
             IoCContainer.Instance.RegisterInstance<IPackageFile>(
                  new ZipFileManager(IoCContainer.Instance.ResolveInterface<IDirectory>()));
             IoCContainer.Instance.RegisterInstance<ICryptogram>(new Cryptogram());
+            IoCContainer.Instance.RegisterInstance<IConnectionMonitor>(new ConnectionMonitor());
             // This blocks until initialisation completes, after all the registrations above and
             // before the shell and modules are created.
             GlobalAccess.Instance.Init().Wait();

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Threading.Tasks;
 using SQLite;
+using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
 
 namespace ZalsaRen.Red.Common.HelpClass
@@ -86,8 +87,8 @@ namespace ZalsaRen.Red.Common.HelpClass
                 Connection.Execute(sql);
             }
 
-            // SESSION RESTORE: the sign-in helper sets CurrentUserInfo here for a user who signed
-            // in and did not sign out.
+            // Restores the session of a user who signed in and did not sign out.
+            CurrentUserInfo = LoginUtil.Instance.StoredSession();
         }
     }
 }

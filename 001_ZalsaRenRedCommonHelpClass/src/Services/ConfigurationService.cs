@@ -14,11 +14,18 @@ namespace ZalsaRen.Red.Common.Services
         private const string CountriesResource = "ZalsaRen.Red.Common.Data.countries.json";
 
         /// <summary>
+        /// When set, the countries are read from this file (same format) instead of the embedded one, so a run can name
+        /// its own service address.
+        /// </summary>
+        public static string CountriesFilePath { get; set; }
+
+        /// <summary>
         /// Every country the service runs in, in the file's order. The list is never empty.
         /// </summary>
         public static List<Country> GetAllCountryMap()
         {
-            using (var stream = typeof(ConfigurationService).Assembly.GetManifestResourceStream(CountriesResource))
+            using (var stream = CountriesFilePath != null ? File.OpenRead(CountriesFilePath)
+                : typeof(ConfigurationService).Assembly.GetManifestResourceStream(CountriesResource))
             using (var reader = new StreamReader(stream))
             {
                 return JsonConvert.DeserializeObject<List<Country>>(reader.ReadToEnd());
