@@ -37,6 +37,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         private AnnotationType annotationType = AnnotationType.All;
         private string contentHtml;
         private string documentHtml;
+        private PublicationViewModel publication;
 
         /// <summary>
         /// Subscribes to font size changes, which show the document again at the new size.
@@ -50,7 +51,11 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         /// <summary>
         /// The title read; the page sets it on navigation and binds its title and details command.
         /// </summary>
-        public PublicationViewModel Publication { get; set; }
+        public PublicationViewModel Publication
+        {
+            get { return publication; }
+            set { SetProperty(ref publication, value); }
+        }
 
         /// <summary>
         /// The id of the title read.
@@ -282,8 +287,8 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         /// </summary>
         public void RefreshTags()
         {
-            var unchecked = TagFilterList.Where(t => !t.IsCheck).Select(t => t.Tag.TagId).ToList();
-            TagFilterList = new ObservableCollection<TagItem>(AnnCategoryTagUtil.Instance.GetTags().Select(t => new TagItem { Tag = t, IsCheck = !unchecked.Contains(t.TagId) }));
+            var uncheckedIds = TagFilterList.Where(t => !t.IsCheck).Select(t => t.Tag.TagId).ToList();
+            TagFilterList = new ObservableCollection<TagItem>(AnnCategoryTagUtil.Instance.GetTags().Select(t => new TagItem { Tag = t, IsCheck = !uncheckedIds.Contains(t.TagId) }));
             FilterAnnotationData();
         }
 
