@@ -5,7 +5,6 @@ using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.Common.Interface;
-using ZalsaRen.Red.Common.Model;
 
 namespace ZalsaRen.Red.WPF.Module.Implementation
 {

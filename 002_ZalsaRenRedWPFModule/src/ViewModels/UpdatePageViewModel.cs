@@ -183,7 +183,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             // The connection is checked once before the loop, so a connection lost partway through
             // is not detected here.
-            var isOnline = await ServiceLocator.GetService<IConnectionMonitor>()
+            var isOnline = await IoCContainer.Instance.ResolveInterface<IConnectionMonitor>()
                                         .PingService(GlobalAccess.Instance.CurrentUserInfo.Country.CountryCode);
 
             if (isOnline)
@@ -194,7 +194,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 {
                     if (!publication.IsDownloading)
                     {
-                        await publication.Download(true,shouldBypassValidation: true);
+                        await publication.Download(true, isAutoUpdate: true);
                     }
                 }
             }

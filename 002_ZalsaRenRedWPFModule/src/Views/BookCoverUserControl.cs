@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows;
-using ZalsaRen.Red.Common.Constants;
 using ZalsaRen.Red.WPF.Module.Controls;
 
 namespace ZalsaRen.Red.WPF.Module.Views

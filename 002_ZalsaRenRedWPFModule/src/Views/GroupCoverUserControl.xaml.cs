@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
-using ZalsaRen.Red.Common.ServiceGateway.RedEntity.Common;
 using ZalsaRen.Red.WPF.Module.Controls;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 

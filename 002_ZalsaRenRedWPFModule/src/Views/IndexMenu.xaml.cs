@@ -7,7 +7,6 @@ using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.WPF.Module.Controls;
 using ZalsaRen.Red.WPF.Module.Events;
 using ZalsaRen.Red.WPF.Module.Infrastructure;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Binding;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 using Microsoft.Practices.Prism.PubSubEvents;

@@ -1,17 +1,10 @@
 using ZalsaRen.Red.Common.Business;
-using ZalsaRen.Red.Common.DataEntities;
-using ZalsaRen.Red.Common.Util;
 using ZalsaRen.Red.WPF.Module;
-using ZalsaRen.Red.WPF.Module.Enums;
 using ZalsaRen.Red.WPF.Module.Events;
-using ZalsaRen.Red.WPF.Module.Extentions;
 using ZalsaRen.Red.WPF.Module.Infrastructure;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
-using ZalsaRen.Red.WPF.Module.Messages;
-using ZalsaRen.Red.WPF.Module.Messages.MessagesManager;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 using ZalsaRen.Red.WPF.Module.Views;
-using ZalsaRen.Red.WPF.Module.Views.Publication;
 using ZalsaRen.Red.Common;
 using ZalsaRen.Red.WPF.Module.Controls;
 using Microsoft.Practices.Prism.PubSubEvents;

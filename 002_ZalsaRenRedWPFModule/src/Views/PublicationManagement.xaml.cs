@@ -8,11 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using Unity;
 using Microsoft.Practices.Prism.PubSubEvents;
-using ZalsaRen.Red.WPF.Module.Models;
-using ZalsaRen.Red.WPF.Module.Helpers;
-using ZalsaRen.Red.WPF.Module.EventObjects;
-using ZalsaRen.Red.WPF.Module.ViewModels.Standalone.Device;
-using ZalsaRen.Red.WPF.Module.ViewModels.Standalone.Authentication;
 
 namespace ZalsaRen.Red.WPF.Module.Views
 {

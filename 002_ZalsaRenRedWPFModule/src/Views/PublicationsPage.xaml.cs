@@ -12,7 +12,6 @@ using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.WPF.Module.Controls;
 using ZalsaRen.Red.WPF.Module.Infrastructure;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
-using ZalsaRen.Red.WPF.Module.ImportExport;
 using ZalsaRen.Red.WPF.Module.Properties;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 using Microsoft.Practices.Prism.Regions;

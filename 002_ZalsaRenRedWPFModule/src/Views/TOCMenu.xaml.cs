@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
+using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 

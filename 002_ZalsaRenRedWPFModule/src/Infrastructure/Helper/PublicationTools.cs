@@ -7,11 +7,11 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
     using System.IO;
     using ZalsaRen.Red.Common.Business;
     using ZalsaRen.Red.Common.BusinessModel;
-    using ZalsaRen.Red.Common.HelpClass.GlobalAccess;
+    using static ZalsaRen.Red.Common.HelpClass.GlobalAccess;
     using System.Windows;
     using ZalsaRen.Red.WPF.Module.ViewModels;
 
-    public class PublicationTools
+    public static class PublicationTools
     {
         //according the base64 string to create a picture,and return the full name
         public static string Base64ToImage(string base64)
@@ -49,7 +49,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
         /// <summary>
         /// Convert GroupCoverResponse to PublicationCoverModel
         /// </summary>
-        internal static PublicationCoverModel ConvertToPublicationCoverModel(int id, GroupType type, GroupCoverResponse model)
+        internal static PublicationCoverModel ConvertToPublicationCoverModel(this int id, GroupType type, GroupCoverResponse model)
         {
             return new PublicationCoverModel
             {

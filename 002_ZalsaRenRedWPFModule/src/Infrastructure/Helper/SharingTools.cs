@@ -1,10 +1,8 @@
 using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Annotation;
 using ZalsaRen.Red.WPF.Module.Infrastructure.ControlCore;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
 using ZalsaRen.Red.WPF.Module.JsonConvertEntity;
-using ZalsaRen.Red.WPF.Module.Utils;
 using OpenHtmlToPdf;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,5 @@
 using ZalsaRen.Red.Common.BusinessModel;
-using ZalsaRen.Red.WPF.Module.Constant;
-using ZalsaRen.Red.WPF.Module.Infrastructure.CbHelper;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Exceptions;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Extensions;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Helpers;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
-using ZalsaRen.Red.WPF.Module.Service;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;

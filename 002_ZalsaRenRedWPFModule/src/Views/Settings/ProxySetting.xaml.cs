@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using ZalsaRen.Red.WPF.Module.Infrastructure.ViewModelBase.Commands;
 using ZalsaRen.Red.WPF.Module.Controls;
 
 using ZalsaRen.Red.WPF.Module.Properties;

@@ -2,11 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using ZalsaRen.Red.WPF.Module.Controls;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Enums;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Extensions;
-using ZalsaRen.Red.WPF.Module.Infrastructure.Helpers;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
-using ZalsaRen.Red.WPF.Module.Constant;
 
 namespace ZalsaRen.Red.WPF.Module.Views.Settings
 {
