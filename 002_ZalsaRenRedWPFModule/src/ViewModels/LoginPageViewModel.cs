@@ -524,7 +524,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             if (proxy != null)
             {
                 ProxyEable = proxy.EnableProxyCredential;
-                proxyUserName = proxy.UserName;
+                ProxyUserName = proxy.UserName;
                 // Each of these setters also runs ClearProxyError, so reopening the dialog never
                 // shows stale highlights.
                 ProxyPassword = proxy.Password;

@@ -479,7 +479,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             AnnotationsPageViewModel viewModel = this.DataContext as AnnotationsPageViewModel;
             // With no annotations the method returns an empty string, and the callers still pass
             // it on to SaveAsPdf.
-            if (viewModel.AnnotationCollections.Count > 0)
+            if (viewModel.AnnotationCollections != null && viewModel.AnnotationCollections.Count > 0)
             {
                 // Print data is built from AnnotationCollections, the same collection the list
                 // view binds to. Select is lazy, so the projection runs when

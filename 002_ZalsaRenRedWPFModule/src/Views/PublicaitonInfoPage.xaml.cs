@@ -52,6 +52,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
                 // ContentPage gets the publication under this key; the receiving side must read
                 // the same string.
                 parameters.Add("publicationviewModel", details.Publication);
+                parameters.Add("navigationRecord", navigationRecord);
                 var service = ServiceFactory.GetService<IRegionManager>();
                 service.RequestNavigate("MainRegion", new Uri("ContentPage", UriKind.Relative), parameters);
             }
