@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -32,7 +33,13 @@ namespace ZalsaRen.Red.Tests
             string dll = Path.Combine(root, "stubs", "ContentServer", "bin", output.Parent.Name, output.Name, "ContentServer.dll");
             DataDir = Path.Combine(Path.GetTempPath(), "zrr-server", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
-            File.Copy(Path.Combine(root, "stubs", "ContentServer", "data", "accounts.json"), Path.Combine(DataDir, "accounts.json"));
+            string data = Path.Combine(root, "stubs", "ContentServer", "data");
+            foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(f => Path.GetFileName(f) != "devices.json"))
+            {
+                string copy = Path.Combine(DataDir, Path.GetRelativePath(data, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
             string url = "http://127.0.0.1:" + FreePort();
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { UseShellExecute = false };
             foreach (var arg in new[] { dll, "--urls", url, "--data", DataDir, "--Logging:LogLevel:Default=Warning" })
@@ -220,7 +227,7 @@ namespace ZalsaRen.Red.Tests
             Assert.Equal(PasswordResetEnum.Error, await LoginUtil.Instance.ResetPassword(Reader, "AU"));
         }
 
-        private sealed class TestDevice : IDevice
+        internal sealed class TestDevice : IDevice
         {
             public string Id { get; set; } = "device-A";
 

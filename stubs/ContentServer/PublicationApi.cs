@@ -70,7 +70,8 @@ namespace ContentServer
         }
 
         /// <summary>
-        /// The title's package as a zip of the top-level files of its folder, for an account that holds the title.
+        /// The title's package as a zip of the top-level files of its folder, for an account that holds the title and
+        /// whose loan of it, if a loan, has not expired.
         /// </summary>
         private static IResult Package(string dataDir, string token, int bookId)
         {
@@ -80,8 +81,12 @@ namespace ContentServer
                 return Error(401, "The session is not valid.");
             }
             JsonNode library = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "library.json")));
-            bool held = library["holdings"].AsArray().Any(h => Same((string)h["email"], email) && (int)h["bookId"] == bookId);
-            byte[] zip = held ? BuildPackage(dataDir, bookId) : null;
+            JsonNode holding = library["holdings"].AsArray().FirstOrDefault(h => Same((string)h["email"], email) && (int)h["bookId"] == bookId);
+            if (holding != null && (int)holding["daysRemaining"] < 0)
+            {
+                return Error(403, "The loan of this title has expired.");
+            }
+            byte[] zip = holding != null ? BuildPackage(dataDir, bookId) : null;
             return zip == null ? Error(404, "No such title for this account.") : Results.File(zip, "application/zip", bookId + ".zip");
         }
 

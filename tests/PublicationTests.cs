@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZalsaRen.Red.Common.Business;
+using ZalsaRen.Red.Common.BusinessModel;
+using ZalsaRen.Red.Common.HelpClass;
+using ZalsaRen.Red.Common.Interface;
+using ZalsaRen.Red.Common.Services;
+
+namespace ZalsaRen.Red.Tests
+{
+    public class PublicationTests : IClassFixture<ContentServerFixture>, IDisposable
+    {
+        private const string ServiceOrder = "10:201,202 0:401 20:301,302 0:402";
+        private readonly ContentServerFixture server;
+        private readonly TestDatabase dir;
+        private readonly TestNetwork network = new TestNetwork();
+
+        public PublicationTests(ContentServerFixture server)
+        {
+            this.server = server;
+            ConfigurationService.CountriesFilePath = server.CountriesFile;
+            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
+            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipPackage());
+            IoCContainer.Instance.RegisterInstance<INetwork>(network);
+            dir = TestDatabase.Create();
+            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
+        }
+
+        public void Dispose()
+        {
+            ConfigurationService.CountriesFilePath = null;
+        }
+
+        private static PublicationUtil Util => PublicationUtil.Instance;
+
+        /// <summary>"group:book,book" per entry, e.g. "10:201,202 0:401".</summary>
+        private static string Shape(List<PublicationGroup> groups)
+        {
+            return string.Join(" ", groups.Select(g => g.GroupID + ":" + string.Join(",", g.SortedPublications.Select(p => p.BookId))));
+        }
+
+        private static List<PublicationGroup> Online()
+        {
+            var result = Util.GetPublicationGroupOnline().Result;
+            Assert.Equal(RequestStatusEnum.Success, result.RequestStatus);
+            return result.PublicationViewModels;
+        }
+
+        private static Publication Offline(int bookId)
+        {
+            return Util.GetPublicationGroupOffline().SelectMany(g => g.SortedPublications).First(p => p.BookId == bookId);
+        }
+
+        private static DownloadResult Download(int bookId, CancellationToken token = default, Action<int, long> progress = null, bool checkLimitation = true)
+        {
+            return Util.DownloadPublicationByBookId(bookId, token, progress, checkLimitation).Result;
+        }
+
+        [Fact]
+        public void OnlineListIsStoredAndComesBackOfflineInTheSameOrder()
+        {
+            var groups = Online();
+            Assert.Equal(ServiceOrder, Shape(groups));
+            Assert.Equal((GroupType.Loan, "Property Loans"), (groups[2].GroupType, groups[2].GroupCover.GroupName));
+            Assert.Equal(GroupType.Subscription, groups[0].GroupType);
+            Assert.Null(groups[1].GroupCover);
+            var expired = groups[2].SortedPublications[1];
+            Assert.Equal((true, -3, "2025 edition"), (expired.IsLoan, expired.DaysRemaining, expired.HVDateIndicator));
+            Assert.All(groups.SelectMany(g => g.SortedPublications), p => Assert.Equal(PublicationStatusEnum.NotDownLoaded, p.PublicationStatus));
+            Assert.Equal(new[] { "Div 7A" }, groups[0].SortedPublications[0].AddedGuideCard.Select(c => c.Name));
+            SyncUtil.Instance.RequestSyncAction();
+            Assert.True(SpinWait.SpinUntil(() => SettingsUtil.Instance.GetLastSyncedTime() != string.Empty, 10000));
+
+            dir.Reopen();
+            Assert.Equal(ServiceOrder, Shape(Util.GetPublicationGroupOffline()));
+            Assert.Equal(new[] { 201, 202, 401, 301, 302, 402 }, Util.GetPublicationOffline().Select(p => p.BookId));
+            Assert.True(Util.IsInSameGroup(202, 201, null));
+            Assert.False(Util.IsInSameGroup(201, 401, null));
+        }
+
+        [Fact]
+        public void DownloadInstallsWithProgressAndStopsWhenCancelledOrOverTheLimit()
+        {
+            Online();
+            var steps = new List<(int percent, long bytes)>();
+            var result = Download(401, progress: (p, b) => steps.Add((p, b)));
+            Assert.Equal((DownLoadEnum.Succeed, 401, PublicationStatusEnum.NoUpdateAvailable), (result.DownloadStatus, result.Publication.BookId, result.Publication.PublicationStatus));
+            Assert.Equal(100, steps.Last().percent);
+            Assert.Contains(steps, s => s.percent == 90 && s.bytes == result.Publication.Size);
+            Assert.True(DictionaryUtil.IsDictionaryDownloaded(401));
+            Assert.Single(PublicationContentUtil.Instance.GetIndexEntries(401), e => e.Title == "Hearsay" && e.TocId == 1);
+            Assert.False(File.Exists(Path.Combine(dir.Root, "Publications", "401.zip")));
+
+            var cancelled = new CancellationTokenSource();
+            cancelled.Cancel();
+            Assert.Equal(DownLoadEnum.Canceled, Download(402, cancelled.Token).DownloadStatus);
+            Assert.False(Directory.Exists(Path.Combine(dir.Root, "Publications", "402")));
+            Assert.Equal(PublicationStatusEnum.NotDownLoaded, Offline(402).PublicationStatus);
+
+            network.Limit = 100;
+            Assert.Equal(DownLoadEnum.OverLimit, Download(402).DownloadStatus);
+            Assert.Equal(DownLoadEnum.Succeed, Download(402, checkLimitation: false).DownloadStatus);
+            Assert.Equal(DownLoadEnum.Failed, Download(302, checkLimitation: false).DownloadStatus);   // the loan has expired
+        }
+
+        [Fact]
+        public void FailuresOfTheServiceMapToTheirStatuses()
+        {
+            Online();
+            GlobalAccess.Instance.CurrentUserInfo.Token = "stale";
+            Assert.Equal(RequestStatusEnum.Expired, Util.GetPublicationGroupOnline().Result.RequestStatus);
+
+            ConfigurationService.CountriesFilePath = ContentServerFixture.CountriesAt("http://127.0.0.1:" + ContentServerFixture.FreePort());
+            Assert.Equal(RequestStatusEnum.Failed, Util.GetPublicationGroupOnline().Result.RequestStatus);
+            Assert.Equal(DownLoadEnum.Network_Failed, Download(401).DownloadStatus);
+            Assert.Equal(ServiceOrder, Shape(Util.GetPublicationGroupOffline()));
+        }
+
+        [Fact]
+        public void ARaisedVersionIsAnUpdateThatDownloads()
+        {
+            Online();
+            Download(201);
+            string file = Path.Combine(server.DataDir, "library.json");
+            var library = JObject.Parse(File.ReadAllText(file));
+            library["titles"].First(t => (int)t["bookId"] == 201)["currentVersion"] = 5;
+            File.WriteAllText(file, library.ToString());
+
+            var book = Online()[0].SortedPublications[0];
+            Assert.Equal((201, PublicationStatusEnum.NewVersionAvailable, 2), (book.BookId, book.PublicationStatus, book.UpdateCount));
+            var result = Download(201);
+            Assert.Equal((DownLoadEnum.Succeed, PublicationStatusEnum.NoUpdateAvailable, 5, 0),
+                (result.DownloadStatus, result.Publication.PublicationStatus, result.Publication.CurrentVersion, result.Publication.UpdateCount));
+            Assert.Equal(PublicationStatusEnum.NoUpdateAvailable, Online()[0].SortedPublications[0].PublicationStatus);
+        }
+
+        [Fact]
+        public void DeletedTitlesAndGroupsStayDeletedAfterARefresh()
+        {
+            Online();
+            Download(401);
+            Util.DeletePublicationByUser(401);
+            Assert.False(Directory.Exists(Path.Combine(dir.Root, "Publications", "401")));
+            Util.DeletePublicationGroup(20);
+
+            var statuses = Online().SelectMany(g => g.SortedPublications).ToDictionary(p => p.BookId, p => p.PublicationStatus);
+            Assert.Equal(new[] { 401, 301, 302 }, statuses.Where(s => s.Value == PublicationStatusEnum.Deleted).Select(s => s.Key));
+            Assert.Equal(new[] { 201, 202, 402 }, Util.GetPublicationOffline().Select(p => p.BookId));
+        }
+
+        [Fact]
+        public void SavedOrdersOutliveARefreshInBothModes()
+        {
+            Online();
+            Util.ReorderInternalPublicationOfGroup(new List<int> { 202, 201 }, 10);
+            Assert.Equal("10:202,201 0:401 20:301,302 0:402", Shape(Util.GetPublicationGroupOffline()));
+
+            Util.ReorderPublicationGroup(new List<PublicationGroupInput>
+            {
+                new PublicationGroupInput(new List<int> { 402 }, 0),
+                new PublicationGroupInput(new List<int> { 302, 301 }, 20),
+                new PublicationGroupInput(new List<int> { 202, 201 }, 10),
+                new PublicationGroupInput(new List<int> { 401 }, 0)
+            });
+            Assert.Equal("0:402 20:302,301 10:202,201 0:401", Shape(Online()));
+
+            SettingsUtil.Instance.CloseGroup();
+            Util.OrganiseDlsOrder(new List<int> { 301, 401, 201, 402, 202, 302 });
+            Assert.Equal("20:301 0:401 10:201 0:402 10:202 20:302", Shape(Online()));
+            SettingsUtil.Instance.OpenGroup();
+            Assert.Equal("0:402 20:302,301 10:202,201 0:401", Shape(Util.GetPublicationGroupOffline()));
+        }
+
+        /// <summary>Unpacks with System.IO.Compression, as the module's ZipFileManager does on Windows.</summary>
+        private sealed class ZipPackage : IPackageFile
+        {
+            public void DepressFile(string sourceFileName, string targetPath, CancellationToken cancelToken)
+            {
+                string root = GlobalAccess.DirectoryService.GetAppRootPath();
+                ZipFile.ExtractToDirectory(Path.Combine(root, sourceFileName), Path.Combine(root, targetPath), true);
+            }
+
+            public byte[] UnZipAsync(byte[] bytes) => throw new NotSupportedException();
+
+            public void CreateZipFile(string sourceDirectoryName, string zipFileName) => throw new NotSupportedException();
+        }
+
+        private sealed class TestNetwork : INetwork
+        {
+            public long Limit { get; set; } = long.MaxValue;
+
+            public NetworkTypeEnum GetNetworkType(string url = null) => NetworkTypeEnum.LAN;
+
+            public long GetFlowLimitation() => Limit;
+        }
+    }
+}
