@@ -275,6 +275,7 @@ namespace ZalsaRen.Red.Common.Business
                 Db.Execute("UPDATE DLBook SET LocalVersion = CurrentVersion, Status = ?, UpdateCount = 0, InstalledDate = ?, LocalSize = ? " +
                     "WHERE Email = ? AND ServiceCode = ? AND BookId = ?",
                     (int)PublicationStatusEnum.NoUpdateAvailable, DateTime.Now, size, Email, ServiceCode, bookId);
+                AnnotationUtil.Instance.MarkOrphans(bookId);
                 progress?.Invoke(100, received);
                 result.DownloadStatus = DownLoadEnum.Succeed;
                 result.Publication = ToPublication(Books().First(b => b.BookId == bookId));
