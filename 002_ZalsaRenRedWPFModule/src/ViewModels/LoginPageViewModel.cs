@@ -2,11 +2,8 @@ using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.Common.Services;
-using ZalsaRen.Red.WPF.Module.Helpers;
 using ZalsaRen.Red.WPF.Module.Infrastructure;
-using ZalsaRen.Red.WPF.Module.Infrastructure.DataAccess;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Notification;
-using ZalsaRen.Red.WPF.Module.utils;
 using ZalsaRen.Red.WPF.Module.Views.Settings;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
@@ -527,7 +524,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             if (proxy != null)
             {
                 ProxyEable = proxy.EnableProxyCredential;
-                proxyUserName = proxy.UserName;
+                ProxyUserName = proxy.UserName;
                 // Each of these setters also runs ClearProxyError, so reopening the dialog never
                 // shows stale highlights.
                 ProxyPassword = proxy.Password;
