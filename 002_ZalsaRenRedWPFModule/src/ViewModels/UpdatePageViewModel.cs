@@ -194,7 +194,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 {
                     if (!publication.IsDownloading)
                     {
-                        await publication.Download(true,shouldBypassValidation: true);
+                        await publication.Download(true, isAutoUpdate: true);
                     }
                 }
             }
