@@ -17,9 +17,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             get
             {
-                // This command and SignoutClick bind to a new HeaderViewModel, while the rest use
-                // the one from HeaderViewModel.GetInstance().
-                if (_deleteDLFromMenuCommand == null) { _deleteDLFromMenuCommand = new DelegateCommand<PublicationViewModel>(new HeaderViewModel().DeleteDLFromPopUp); }
+                if (_deleteDLFromMenuCommand == null) { _deleteDLFromMenuCommand = new DelegateCommand<PublicationViewModel>(HeaderViewModel.GetInstance().DeleteDLFromPopUp); }
                 return _deleteDLFromMenuCommand;
             }
         }

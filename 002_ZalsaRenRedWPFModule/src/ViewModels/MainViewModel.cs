@@ -61,7 +61,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             // Cancelling here keeps the window open on every close request; the exit popup is
             // shown instead.
             e.Cancel = true;
-            HeaderViewModel header = new HeaderViewModel();
+            HeaderViewModel header = HeaderViewModel.GetInstance();
             header.ExitMenuPopup();
         }       
 
