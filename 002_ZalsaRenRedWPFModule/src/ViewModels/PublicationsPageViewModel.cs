@@ -142,6 +142,22 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         public void ResetPublications(IList<PublicationViewModel> publications)
         {
             Publications = new List<PublicationViewModel>(publications);
+            // The shown cards and an open group window follow the list.
+            FilterData(true);
+            if (IsGroupExpand && EXPANDED_GROUP != null)
+                ExpandGroup(EXPANDED_GROUP);
+        }
+
+        private void PublicationDeleted(Int32 bookId)
+        {
+            ResetPublications(publications.FindAll(o => o.BookId != bookId));
+        }
+
+        private void GroupDeleted(Int32 groupId)
+        {
+            // Every title of the group is deleted from the device, also where it shows outside the group.
+            var bookIds = publications.FindAll(o => o.Group.GroupID == groupId).Select(o => o.BookId).ToList();
+            ResetPublications(publications.FindAll(o => !bookIds.Contains(o.BookId)));
         }
 
         public async Task RemovePublication(Int32 bookid)
@@ -514,6 +530,12 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             //Subscribe to download completed event
             if (!EventAggregator.GetEvent<DownloadedEvent>().Contains(DownloadedCompleted))
                 EventAggregator.GetEvent<DownloadedEvent>().Subscribe(DownloadedCompleted);
+
+            //Subscribe to the deletes of a title card and a group card
+            if (!EventAggregator.GetEvent<PublicationDeletedEvent>().Contains(PublicationDeleted))
+                EventAggregator.GetEvent<PublicationDeletedEvent>().Subscribe(PublicationDeleted);
+            if (!EventAggregator.GetEvent<GroupDeletedEvent>().Contains(GroupDeleted))
+                EventAggregator.GetEvent<GroupDeletedEvent>().Subscribe(GroupDeleted);
 
             //Actively refresh the token when data is loaded
             SyncUtil.Instance.RequestSyncAction();
