@@ -177,11 +177,12 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
         /// <summary>
         /// This overload has an int parameter so it can be subscribed to the key events, which
-        /// carry a payload; the payload is ignored.
+        /// carry a payload; the payload is ignored. Like the header buttons, the keys zoom only
+        /// while zooming is enabled, that is on a content page, where CurrentFont is set.
         /// </summary>
         public void ContentFontSizeIncrease(int id = 0)
         {
-            if (CurrentFont.ID < 3)
+            if (ZoomInEnabled && CurrentFont.ID < 3)
             {
                 CurrentFont = HtmlTools.FONTSIZE_LIST[CurrentFont.ID + 1];
                 AppServiceBase<SettingsUtil>.Instance.SaveFontSize(CurrentFont.ID);
@@ -192,7 +193,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
         public void ContentFontSizedecrease(int id = 0)
         {
-            if (CurrentFont.ID > 0)
+            if (ZoomOutEnabled && CurrentFont.ID > 0)
             {
                 this.CurrentFont = HtmlTools.FONTSIZE_LIST[CurrentFont.ID - 1];
                 AppServiceBase<SettingsUtil>.Instance.SaveFontSize(CurrentFont.ID);
