@@ -8,6 +8,7 @@ using Xunit;
 using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
+using ZalsaRen.Red.WPF.Module.Events;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Helper;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
 using ZalsaRen.Red.WPF.Module.JsonConvertEntity;
@@ -33,6 +34,8 @@ namespace ZalsaRen.Red.Tests
                 "{\"TocId\":2,\"ParentId\":1,\"Title\":\"Section\",\"GuideCard\":\"Card\",\"DocId\":\"d2\",\"FileName\":\"d2.html\"}]");
             File.WriteAllText(Path.Combine(folder, "d1.html"), "<p>Chapter text</p>");
             File.WriteAllText(Path.Combine(folder, "d2.html"), "<p>Section text</p>");
+            File.WriteAllText(Path.Combine(folder, "index.json"), "[{\"index\":\"S\",\"title\":\"Section\",\"fileName\":\"d2.html\",\"isHeader\":false}]");
+            File.WriteAllText(Path.Combine(folder, "dictionary.json"), "[{\"term\":\"Hearsay\",\"definition\":\"Said <out> of court.\"}]");
             var viewModel = new ContentPageViewModel();
             viewModel.Open(BookId, null);
             return viewModel;
@@ -94,6 +97,81 @@ namespace ZalsaRen.Red.Tests
             Assert.Empty(viewModel.AnnotationCollections);
             Assert.Equal(ThreeStatue.NotSure, viewModel.GetAllTagStatue());
             Assert.Equal(tag.TagId, viewModel.TagFilterList.Single().Tag.TagId);
+        }
+
+        [Fact]
+        public async Task AnIndexEntryAHistoryItemOrAnOrganiserRecordOpensItsDocument()
+        {
+            var viewModel = OpenTitle();
+            var scrolledTo = new List<IndexMenuItem>();
+            IoCContainer.Instance.ResolveInterface<IEventAggregator>().GetEvent<IndexChangedEvent>().Subscribe(scrolledTo.Add);
+
+            await viewModel.CurrentSectedIndexChanged(viewModel.IndexMenuItems.Single());
+            Assert.Equal(2, viewModel.CurrentTocId);
+            Assert.Same(viewModel.IndexMenuItems[0], scrolledTo.Single());
+
+            viewModel.HistoryItemClick(PublicationContentUtil.Instance.GetRecentHistory(10).Single(h => h.DOCID == "d1"));
+            Assert.Contains("Chapter text", viewModel.ContentHtml);
+
+            viewModel.OpenToc(2);
+            viewModel.Select("Section", "Section", 0, 7);
+            var code = AddFromMenu(viewModel);
+            var reopened = new ContentPageViewModel();
+            reopened.Open(BookId, new NavigationRecord { BookId = BookId, TOCId = 1, Type = NavigationType.AnnotationOrganiser, Tag = code });
+            Assert.Equal((2, code), (reopened.CurrentTocId, reopened.TargetAnnotation.AnnotationCode.ToString()));
+        }
+
+        [Fact]
+        public void APopupEditsChangesTheNoteAndTagsThenDeletesAndDefinesATerm()
+        {
+            var viewModel = OpenTitle();
+            var tag = AnnCategoryTagUtil.Instance.AddAndReturnTag("Key", "#ffd800");
+            viewModel.RefreshTags();
+            viewModel.Select("Chapter", "Chapter", 0, 7);
+            var code = AddFromMenu(viewModel);
+
+            AnnotationTools.SaveAttachedData(code, new List<Guid> { tag.TagId }, "a note", AnnotationType.Note);
+            viewModel.ApplyAnnotationChange(ContextMenuStatue.EditAnnotation, new AnnotationJson { ID = code });
+            var edited = Assert.Single(viewModel.AnnotationCollections);
+            Assert.Equal((AnnotationType.Note, "a note", "Key"), (edited.Type, edited.NoteText, edited.CategoryTags.Single().Title));
+            Assert.Contains("\"color\":\"#ffd800\"", viewModel.GetHighlightsJson());
+
+            AnnotationTools.SaveAttachedData(code, new List<Guid>(), null, AnnotationType.Highlight);
+            viewModel.ApplyAnnotationChange(ContextMenuStatue.ModifyHilight, new AnnotationJson { ID = code });
+            Assert.Equal(AnnotationType.Highlight, Assert.Single(viewModel.AnnotationCollections).Type);
+
+            viewModel.ApplyAnnotationChange(ContextMenuStatue.DeleteAnnotation, new AnnotationJson { ID = code });
+            Assert.Empty(viewModel.AnnotationCollections);
+            Assert.Equal("[]", viewModel.GetHighlightsJson());
+
+            Assert.Contains("<p>Said &lt;out&gt; of court.</p>", viewModel.GetLegalDefinitionHtml(" hearsay "));
+            Assert.DoesNotContain("#BODY#", viewModel.GetLegalDefinitionHtml("other"));
+        }
+
+        [Fact]
+        public void ZoomKeysActOnlyOnAContentPageWhichShowsItsDocumentAgain()
+        {
+            var viewModel = OpenTitle();
+            var shown = 0;
+            viewModel.PropertyChanged += (s, e) => shown += e.PropertyName == nameof(viewModel.ContentHtml) && viewModel.ContentHtml != null ? 1 : 0;
+            var setting = new PublicationSettingViewModel();
+            var events = IoCContainer.Instance.ResolveInterface<IEventAggregator>();
+
+            events.GetEvent<ZoomInKeyEnterEvent>().Publish(0);
+            Assert.Equal((1, 0), (SettingsUtil.Instance.GetFontSize(), shown));
+
+            setting.SetZoomItemViewState(true);
+            events.GetEvent<ZoomInKeyEnterEvent>().Publish(0);
+            Assert.Equal((2, 1), (SettingsUtil.Instance.GetFontSize(), shown));
+            Assert.Contains("Chapter text", viewModel.ContentHtml);
+        }
+
+        private static string AddFromMenu(ContentPageViewModel viewModel)
+        {
+            var code = Guid.NewGuid().ToString();
+            AnnotationTools.SaveAttachedData(code, new List<Guid>(), null, AnnotationType.Highlight);
+            viewModel.ApplyAnnotationChange(ContextMenuStatue.AddAnnotation, new AnnotationJson { ID = code });
+            return code;
         }
     }
 }
