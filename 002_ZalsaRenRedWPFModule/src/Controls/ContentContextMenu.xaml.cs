@@ -261,8 +261,14 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             // Each button's Tag is bound to Tag.TagId in EditTagTemplate, so the unboxing cast
             // expects a Guid.
             Guid tagGuid = (Guid)btn.Tag;
+            // Pinned as in DeleteNote: the confirm dialog would otherwise close HighlightPopup, whose
+            // Closed handler saves a new selection, and the reopened popup would save it again.
+            popup.StaysOpen = true;
+            HighlightPopup.StaysOpen = true;
             var createAnViewModel = this.DataContext as AnnotationViewModel;
             createAnViewModel.DeleteTag(tagGuid);
+            popup.StaysOpen = false;
+            HighlightPopup.StaysOpen = false;
             // The popup is reopened after the delete in case the change to the view model closed
             // it.
             HighlightPopup.IsOpen = true;
