@@ -238,9 +238,10 @@ namespace ZalsaRen.Red.WPF.Module.Views
                     else
                     {
                         // The publication is found by BookId. The content page is opened only when
-                        // the publication's status is something other than NotPurchased.
+                        // the publication is listed (a title deleted from this device is not) and its
+                        // status is something other than NotPurchased.
                         PublicationViewModel publicationviewModel = MainViewModel.Instance.PublicationsPageViewModelInstance.Publications.FirstOrDefault(o => o.BookId == annotationItem.BookId);
-                        if (publicationviewModel.PublicationStatus != PublicationStatusEnum.NotPurchased)
+                        if (publicationviewModel != null && publicationviewModel.PublicationStatus != PublicationStatusEnum.NotPurchased)
                         {
                             // Tag carries the AnnotationCode as a string, and Type marks this page
                             // as the origin of the navigation.

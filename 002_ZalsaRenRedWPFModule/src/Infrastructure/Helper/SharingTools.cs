@@ -114,7 +114,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
                 {
                     // The icon path keeps the base-directory marker. It is resolved once all items
                     // are built.
-                    noteStr = "<table><tr><td><img class='note_lnred' src='file:///<!--#ZalsaRen.Red.WPF.BaseDirectory#-->/Assets/note.png'></td><td class='content'>" + ReplaceEscapeCharacter(annotation.NoteText) + "</td</tr></table>";
+                    noteStr = "<table><tr><td><img class='note_lnred' src='file:///<!--#ZalsaRen.Red.WPF.BaseDirectory#-->/Assets/note.png'></td><td class='content'>" + ReplaceEscapeCharacter(annotation.NoteText) + "</td></tr></table>";
                 }
 
                 //Category list
