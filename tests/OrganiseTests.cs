@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Regions;
+using Xunit;
+using ZalsaRen.Red.Common.Business;
+using ZalsaRen.Red.Common.BusinessModel;
+using ZalsaRen.Red.Common.HelpClass;
+using ZalsaRen.Red.Common.Interface;
+using ZalsaRen.Red.Common.Services;
+using ZalsaRen.Red.WPF.Module.ViewModels;
+
+namespace ZalsaRen.Red.Tests
+{
+    /// <summary>The Organise page's view model over titles stored from the ContentServer stand-in.</summary>
+    public class OrganiseTests : IClassFixture<ContentServerFixture>
+    {
+        public OrganiseTests(ContentServerFixture server)
+        {
+            ConfigurationService.CountriesFilePath = server.CountriesFile;
+            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
+            IoCContainer.Instance.RegisterInstance<IEventAggregator>(new EventAggregator());
+            TestDatabase.Create();
+            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
+            Assert.Equal(RequestStatusEnum.Success, PublicationUtil.Instance.GetPublicationGroupOnline().Result.RequestStatus);
+            ConfigurationService.CountriesFilePath = null;
+        }
+
+        private static string Shape(List<PublicationGroup> groups)
+        {
+            return string.Join(" ", groups.Select(g => g.GroupID + ":" + string.Join(",", g.SortedPublications.Select(p => p.BookId))));
+        }
+
+        private static int[] Ids(IEnumerable<PublicationViewModel> list) => list.Select(p => p.BookId).ToArray();
+
+        /// <summary>What the view's arrow does: swaps a row with the one above and hands the new order over.</summary>
+        private static ObservableCollection<PublicationViewModel> MoveUp(ObservableCollection<PublicationViewModel> rows, int index)
+        {
+            var order = rows.ToList();
+            (order[index - 1], order[index]) = (order[index], order[index - 1]);
+            return new ObservableCollection<PublicationViewModel>(order);
+        }
+
+        [Fact]
+        public void MovesAreSavedInBothModesAndTheModeSwitchReadsThemBack()
+        {
+            PublicationsPageViewModel.GroupCoversList = new List<PublicationCoverModel>();
+            PublicationsPageViewModel.IsBookIdUnique = true;
+            var page = new PublicationManagementViewModel();
+            var titles = PublicationUtil.Instance.GetPublicationOffline().Select(p => new PublicationViewModel(p)).ToList();
+            var parameters = new NavigationParameters { { "allPublicationviewModel", titles } };
+            page.OnNavigatedTo((NavigationContext)Activator.CreateInstance(typeof(NavigationContext), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { parameters }, null));
+            Assert.True(page.IsGroupModeOn);
+            Assert.Equal(new[] { 201, 401, 301, 402 }, Ids(page.PublicationsCollection));
+
+            page.PublicationsCollection = MoveUp(page.PublicationsCollection, 3);
+            page.ReorderPublications(0);
+            Assert.Equal("10:201,202 0:401 0:402 20:301,302", Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
+
+            page.ExpandGroup(page.PublicationsCollection[3]);
+            Assert.Equal((true, "Property Loans : 2 titles"), (page.IsGroupExpand, page.GroupName));
+            page.SelectedPublicationsInGroup = MoveUp(page.SelectedPublicationsInGroup, 1);
+            page.ReorderPublications(20);
+            page.CollapseGroup();
+            Assert.Equal(new[] { 201, 401, 402, 302 }, Ids(page.PublicationsCollection));
+            Assert.Equal("10:201,202 0:401 0:402 20:302,301", Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
+
+            page.IsGroupModeOn = false;
+            Assert.False(SettingsUtil.Instance.GetGroupMode());
+            Assert.Equal(new[] { 201, 202, 401, 301, 302, 402 }, Ids(page.PublicationsCollection));
+            page.PublicationsCollection = MoveUp(page.PublicationsCollection, 5);
+            page.ReorderPublications(0);
+            Assert.Equal(new[] { 201, 202, 401, 301, 402, 302 }, PublicationUtil.Instance.GetPublicationOffline().Select(p => p.BookId));
+
+            page.IsGroupModeOn = true;
+            Assert.Equal(new[] { 201, 401, 402, 302 }, Ids(page.PublicationsCollection));
+        }
+    }
+}
