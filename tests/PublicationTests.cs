@@ -145,8 +145,10 @@ namespace ZalsaRen.Red.Tests
         {
             Online();
             Download(401);
+            PublicationContentUtil.Instance.AddRecentHistory(401, 1);
             Util.DeletePublicationByUser(401);
             Assert.False(Directory.Exists(Path.Combine(dir.Root, "Publications", "401")));
+            Assert.Empty(PublicationContentUtil.Instance.GetRecentHistory(10));
             Util.DeletePublicationGroup(20);
 
             var statuses = Online().SelectMany(g => g.SortedPublications).ToDictionary(p => p.BookId, p => p.PublicationStatus);

@@ -44,6 +44,7 @@ namespace ZalsaRen.Red.Common.Business
             RemovePackage(bookId);
             Db.Execute("UPDATE DLBook SET Status = ?, LocalVersion = 0, UpdateCount = 0, LocalSize = 0, InstalledDate = NULL " +
                 "WHERE Email = ? AND ServiceCode = ? AND BookId = ?", (int)PublicationStatusEnum.Deleted, Email, ServiceCode, bookId);
+            RaiseRecenthistoryChanged();
         }
 
         /// <summary>
@@ -538,8 +539,12 @@ namespace ZalsaRen.Red.Common.Business
                 : JsonConvert.DeserializeObject<List<string>>(names).Select(n => new GuideCard { Name = n }).ToList();
         }
 
+        /// <summary>
+        /// Removes a title's unpacked files and, since they can no longer be opened, its recent history.
+        /// </summary>
         private static void RemovePackage(int bookId)
         {
+            Db.Execute("DELETE FROM RecentHistory WHERE BookId = ?", bookId);
             IDirectory directory = GlobalAccess.DirectoryService;
             string folder = Path.Combine(PackageFolder, bookId.ToString());
             if (directory.DirectoryExists(folder))
