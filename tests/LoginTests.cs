@@ -225,6 +225,11 @@ namespace ZalsaRen.Red.Tests
             Assert.False(await monitor.PingService("AU"));
             Assert.Equal(LoginStatusEnum.WebExceptionMsg, await SignIn(Reader, "reader123"));
             Assert.Equal(PasswordResetEnum.Error, await LoginUtil.Instance.ResetPassword(Reader, "AU"));
+
+            // A stored proxy that makes no address is a connection failure, not a crash.
+            ConfigurationService.CountriesFilePath = server.CountriesFile;
+            SettingsUtil.Instance.SaveProxy(new ClientProxy(false, "http://proxy.invalid", "8080", "", ""));
+            Assert.Equal(LoginStatusEnum.WebExceptionMsg, await SignIn(Reader, "reader123"));
         }
 
         internal sealed class TestDevice : IDevice

@@ -109,7 +109,16 @@ namespace ZalsaRen.Red.Common.Services
                     var handler = new HttpClientHandler();
                     if (key.Length > 0)
                     {
-                        var webProxy = string.IsNullOrEmpty(proxy.Port) ? new WebProxy(proxy.Host) : new WebProxy(proxy.Host, int.Parse(proxy.Port));
+                        WebProxy webProxy;
+                        try
+                        {
+                            webProxy = string.IsNullOrEmpty(proxy.Port) ? new WebProxy(proxy.Host) : new WebProxy(proxy.Host, int.Parse(proxy.Port));
+                        }
+                        catch (Exception e) when (e is UriFormatException || e is ArgumentException)
+                        {
+                            // A proxy that makes no address fails every request, as an unreachable one would.
+                            throw new HttpRequestException("The stored proxy is not a usable address.", e);
+                        }
                         if (proxy.EnableProxyCredential)
                         {
                             webProxy.Credentials = new NetworkCredential(proxy.UserName, proxy.Password);
