@@ -228,7 +228,7 @@ namespace ZalsaRen.Red.Tests
 
             // A stored proxy that makes no address is a connection failure, not a crash.
             ConfigurationService.CountriesFilePath = server.CountriesFile;
-            SettingsUtil.Instance.SaveProxy(new ClientProxy(false, "http://proxy.invalid", "8080", "", ""));
+            SettingsUtil.Instance.SaveProxy(new ClientProxy(false, "proxy.invalid", "70000", "", ""));
             Assert.Equal(LoginStatusEnum.WebExceptionMsg, await SignIn(Reader, "reader123"));
         }
 
