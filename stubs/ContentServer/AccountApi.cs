@@ -81,7 +81,7 @@ namespace ContentServer
         {
             lock (Gate)
             {
-                return string.IsNullOrEmpty(token) ? null : Load<Device>(devicesFile).Find(d => d.Token == token)?.Email;
+                return FindSession(token)?.Email;
             }
         }
 
@@ -199,7 +199,10 @@ namespace ContentServer
             return string.IsNullOrEmpty(token) ? null : Load<Device>(devicesFile).Find(d => d.Token == token);
         }
 
-        private static string BearerToken(HttpRequest http)
+        /// <summary>
+        /// The token of the request's "Authorization: Bearer" header, or null when it has none.
+        /// </summary>
+        internal static string BearerToken(HttpRequest http)
         {
             string header = http.Headers.Authorization.ToString();
             return header.StartsWith("Bearer ", StringComparison.Ordinal) ? header.Substring(7).Trim() : null;
@@ -211,7 +214,10 @@ namespace ContentServer
                 && string.Equals(country, otherCountry, StringComparison.OrdinalIgnoreCase);
         }
 
-        private static IResult Error(int code, string message)
+        /// <summary>
+        /// An error answer: HTTP status code with the JSON body {"code", "message"}.
+        /// </summary>
+        internal static IResult Error(int code, string message)
         {
             return Results.Json(new { code, message }, statusCode: code);
         }

@@ -17,13 +17,13 @@ namespace ContentServer
         /// </summary>
         public static void Map(WebApplication app, string dataDir)
         {
-            app.MapPost("/api/publications", (HttpRequest http) => List(dataDir, BearerToken(http)));
-            app.MapGet("/api/publications/{bookId:int}/package", (HttpRequest http, int bookId) => Package(dataDir, BearerToken(http), bookId));
+            app.MapPost("/api/publications", (HttpRequest http) => List(dataDir, AccountApi.BearerToken(http)));
+            app.MapGet("/api/publications/{bookId:int}/package", (HttpRequest http, int bookId) => Package(dataDir, AccountApi.BearerToken(http), bookId));
             // Sessions of the stand-in do not age, so a refresh confirms the session and hands back the same token.
             app.MapPost("/api/refreshtoken", (HttpRequest http) =>
             {
-                string token = BearerToken(http);
-                return AccountApi.EmailForToken(token) == null ? Error(401, "The session is not valid.") : Results.Json(new { token });
+                string token = AccountApi.BearerToken(http);
+                return AccountApi.EmailForToken(token) == null ? AccountApi.Error(401, "The session is not valid.") : Results.Json(new { token });
             });
         }
 
@@ -36,7 +36,7 @@ namespace ContentServer
             string email = AccountApi.EmailForToken(token);
             if (email == null)
             {
-                return Error(401, "The session is not valid.");
+                return AccountApi.Error(401, "The session is not valid.");
             }
             JsonNode library = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "library.json")));
             string country = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "accounts.json"))).AsArray()
@@ -78,16 +78,16 @@ namespace ContentServer
             string email = AccountApi.EmailForToken(token);
             if (email == null)
             {
-                return Error(401, "The session is not valid.");
+                return AccountApi.Error(401, "The session is not valid.");
             }
             JsonNode library = JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "library.json")));
             JsonNode holding = library["holdings"].AsArray().FirstOrDefault(h => Same((string)h["email"], email) && (int)h["bookId"] == bookId);
             if (holding != null && (int)holding["daysRemaining"] < 0)
             {
-                return Error(403, "The loan of this title has expired.");
+                return AccountApi.Error(403, "The loan of this title has expired.");
             }
             byte[] zip = holding != null ? BuildPackage(dataDir, bookId) : null;
-            return zip == null ? Error(404, "No such title for this account.") : Results.File(zip, "application/zip", bookId + ".zip");
+            return zip == null ? AccountApi.Error(404, "No such title for this account.") : Results.File(zip, "application/zip", bookId + ".zip");
         }
 
         private static byte[] BuildPackage(string dataDir, int bookId)
@@ -113,20 +113,9 @@ namespace ContentServer
             return stream.ToArray();
         }
 
-        private static string BearerToken(HttpRequest http)
-        {
-            string header = http.Headers.Authorization.ToString();
-            return header.StartsWith("Bearer ", StringComparison.Ordinal) ? header.Substring(7).Trim() : null;
-        }
-
         private static bool Same(string email, string other)
         {
             return string.Equals(email, other, StringComparison.OrdinalIgnoreCase);
-        }
-
-        private static IResult Error(int code, string message)
-        {
-            return Results.Json(new { code, message }, statusCode: code);
         }
     }
 }
