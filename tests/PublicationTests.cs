@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -11,6 +10,7 @@ using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.Common.Interface;
 using ZalsaRen.Red.Common.Services;
+using ZalsaRen.Red.WPF.Module.Implementation;
 
 namespace ZalsaRen.Red.Tests
 {
@@ -26,9 +26,9 @@ namespace ZalsaRen.Red.Tests
             this.server = server;
             ConfigurationService.CountriesFilePath = server.CountriesFile;
             IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
-            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipPackage());
             IoCContainer.Instance.RegisterInstance<INetwork>(network);
             dir = TestDatabase.Create();
+            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipFileManager(dir));
             Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
         }
 
@@ -177,20 +177,6 @@ namespace ZalsaRen.Red.Tests
             Assert.Equal("20:301 0:401 10:201 0:402 10:202 20:302", Shape(Online()));
             SettingsUtil.Instance.OpenGroup();
             Assert.Equal("0:402 20:302,301 10:202,201 0:401", Shape(Util.GetPublicationGroupOffline()));
-        }
-
-        /// <summary>Unpacks with System.IO.Compression, as the module's ZipFileManager does on Windows.</summary>
-        private sealed class ZipPackage : IPackageFile
-        {
-            public void DepressFile(string sourceFileName, string targetPath, CancellationToken cancelToken)
-            {
-                string root = GlobalAccess.DirectoryService.GetAppRootPath();
-                ZipFile.ExtractToDirectory(Path.Combine(root, sourceFileName), Path.Combine(root, targetPath), true);
-            }
-
-            public byte[] UnZipAsync(byte[] bytes) => throw new NotSupportedException();
-
-            public void CreateZipFile(string sourceDirectoryName, string zipFileName) => throw new NotSupportedException();
         }
 
         private sealed class TestNetwork : INetwork
