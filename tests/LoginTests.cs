@@ -82,6 +82,19 @@ namespace ZalsaRen.Red.Tests
             return file;
         }
 
+        /// <summary>
+        /// Points the countries at this server, registers a test device, opens a fresh database and signs the sample
+        /// reader in; the caller clears ConfigurationService.CountriesFilePath when done.
+        /// </summary>
+        internal TestDatabase SignInReader()
+        {
+            ConfigurationService.CountriesFilePath = CountriesFile;
+            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
+            var dir = TestDatabase.Create();
+            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
+            return dir;
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

@@ -9,7 +9,6 @@ using Xunit;
 using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
-using ZalsaRen.Red.Common.Interface;
 using ZalsaRen.Red.Common.Services;
 using ZalsaRen.Red.WPF.Module.ViewModels;
 
@@ -20,18 +19,10 @@ namespace ZalsaRen.Red.Tests
     {
         public OrganiseTests(ContentServerFixture server)
         {
-            ConfigurationService.CountriesFilePath = server.CountriesFile;
-            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
+            server.SignInReader();
             IoCContainer.Instance.RegisterInstance<IEventAggregator>(new EventAggregator());
-            TestDatabase.Create();
-            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
             Assert.Equal(RequestStatusEnum.Success, PublicationUtil.Instance.GetPublicationGroupOnline().Result.RequestStatus);
             ConfigurationService.CountriesFilePath = null;
-        }
-
-        private static string Shape(List<PublicationGroup> groups)
-        {
-            return string.Join(" ", groups.Select(g => g.GroupID + ":" + string.Join(",", g.SortedPublications.Select(p => p.BookId))));
         }
 
         private static int[] Ids(IEnumerable<PublicationViewModel> list) => list.Select(p => p.BookId).ToArray();
@@ -58,7 +49,7 @@ namespace ZalsaRen.Red.Tests
 
             page.PublicationsCollection = MoveUp(page.PublicationsCollection, 3);
             page.ReorderPublications(0);
-            Assert.Equal("10:201,202 0:401 0:402 20:301,302", Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
+            Assert.Equal("10:201,202 0:401 0:402 20:301,302", PublicationTests.Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
 
             page.ExpandGroup(page.PublicationsCollection[3]);
             Assert.Equal((true, "Property Loans : 2 titles"), (page.IsGroupExpand, page.GroupName));
@@ -66,7 +57,7 @@ namespace ZalsaRen.Red.Tests
             page.ReorderPublications(20);
             page.CollapseGroup();
             Assert.Equal(new[] { 201, 401, 402, 302 }, Ids(page.PublicationsCollection));
-            Assert.Equal("10:201,202 0:401 0:402 20:302,301", Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
+            Assert.Equal("10:201,202 0:401 0:402 20:302,301", PublicationTests.Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
 
             page.IsGroupModeOn = false;
             Assert.False(SettingsUtil.Instance.GetGroupMode());

@@ -24,12 +24,9 @@ namespace ZalsaRen.Red.Tests
         public PublicationTests(ContentServerFixture server)
         {
             this.server = server;
-            ConfigurationService.CountriesFilePath = server.CountriesFile;
-            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
+            dir = server.SignInReader();
             IoCContainer.Instance.RegisterInstance<INetwork>(network);
-            dir = TestDatabase.Create();
             IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipFileManager(dir));
-            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
         }
 
         public void Dispose()
@@ -40,7 +37,7 @@ namespace ZalsaRen.Red.Tests
         private static PublicationUtil Util => PublicationUtil.Instance;
 
         /// <summary>"group:book,book" per entry, e.g. "10:201,202 0:401".</summary>
-        private static string Shape(List<PublicationGroup> groups)
+        internal static string Shape(List<PublicationGroup> groups)
         {
             return string.Join(" ", groups.Select(g => g.GroupID + ":" + string.Join(",", g.SortedPublications.Select(p => p.BookId))));
         }

@@ -29,12 +29,10 @@ namespace ZalsaRen.Red.Tests
         public PublicationsPageTests(ContentServerFixture server)
         {
             this.server = server;
-            ConfigurationService.CountriesFilePath = server.CountriesFile;
-            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
+            var dir = server.SignInReader();
             IoCContainer.Instance.RegisterInstance<IEventAggregator>(events);
             IoCContainer.Instance.RegisterInstance<INetwork>(new Network());
-            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipFileManager(TestDatabase.Create()));
-            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
+            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipFileManager(dir));
         }
 
         public void Dispose()
