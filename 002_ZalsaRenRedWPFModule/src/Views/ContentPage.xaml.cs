@@ -12,6 +12,7 @@ using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.WPF.Module.Controls;
+using ZalsaRen.Red.WPF.Module.Infrastructure;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Helper;
 using ZalsaRen.Red.WPF.Module.Infrastructure.Model;
 using ZalsaRen.Red.WPF.Module.JsonConvertEntity;
@@ -232,12 +233,9 @@ namespace ZalsaRen.Red.WPF.Module.Views
         private async void PrintSelection(object sender, RoutedEventArgs e)
         {
             string content = await GetShareHtml();
-            string docImgRoot = Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), "LocalData");
-            if (!Directory.Exists(docImgRoot))
-            {
-                Directory.CreateDirectory(docImgRoot);
-            }
-            string pdfFilePath = Path.Combine(docImgRoot, "RedTempleForPrint.pdf");
+            string docImgRoot = Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), ConstantString.LocalDataFolder);
+            Directory.CreateDirectory(docImgRoot);
+            string pdfFilePath = Path.Combine(docImgRoot, ConstantString.TemplePDFFileName);
             await SharingTools.SaveAsPdf(content, ViewModel.Publication.Title, pdfFilePath, ViewModel.Publication.CurrencyDate);
             PDFPrintWindow printWindow = new PDFPrintWindow(pdfFilePath);
             printWindow.Owner = Application.Current.MainWindow;
