@@ -143,7 +143,7 @@ namespace ZalsaRen.Red.Common.Business
         /// <summary>The absolute path of a file in a title's unpacked folder.</summary>
         internal static string GetPublicationFile(int bookId, string fileName)
         {
-            return Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), "Publications",
+            return Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), PublicationUtil.PackageFolder,
                 bookId.ToString(CultureInfo.InvariantCulture), fileName);
         }
 

@@ -20,7 +20,8 @@ namespace ZalsaRen.Red.Common.Business
     /// </summary>
     public class PublicationUtil : AppServiceBase<PublicationUtil>
     {
-        private const string PackageFolder = "Publications";
+        /// <summary>The folder under the app root that holds the titles' packages and unpacked folders.</summary>
+        internal const string PackageFolder = "Publications";
 
         /// <summary>
         /// Raised when the recent history changes.
