@@ -55,7 +55,7 @@ namespace ZalsaRen.Red.Common.Business
             {
                 return emptyPassword ? LoginStatusEnum.ValidEmailAndEmptyPwdMsg : LoginStatusEnum.ValidEmailAndInvalidPwdMsg;
             }
-            Country country = FindCountry(countryCode);
+            Country country = ConfigurationService.FindCountry(countryCode);
             if (country == null)
             {
                 return LoginStatusEnum.NotSelectCountryMsg;
@@ -108,7 +108,7 @@ namespace ZalsaRen.Red.Common.Business
             {
                 return PasswordResetEnum.InvalidEmail;
             }
-            if (FindCountry(countryCode) == null)
+            if (ConfigurationService.FindCountry(countryCode) == null)
             {
                 return PasswordResetEnum.NotSelectCountry;
             }
@@ -213,11 +213,6 @@ namespace ZalsaRen.Red.Common.Business
             return GlobalAccess.Instance.Connection;
         }
 
-        private static Country FindCountry(string countryCode)
-        {
-            return string.IsNullOrEmpty(countryCode) ? null : ConfigurationService.GetAllCountryMap().FirstOrDefault(c => c.CountryCode == countryCode);
-        }
-
         private static string DeviceId()
         {
             return IoCContainer.Instance.ResolveInterface<IDevice>().GetDeviceID();
@@ -251,7 +246,7 @@ namespace ZalsaRen.Red.Common.Business
                 Email = record.Email,
                 FullName = record.FullName,
                 // A country dropped from the countries file keeps its code, so callers can still read it.
-                Country = FindCountry(record.ServiceCode) ?? new Country { CountryCode = record.ServiceCode },
+                Country = ConfigurationService.FindCountry(record.ServiceCode) ?? new Country { CountryCode = record.ServiceCode },
                 NeedChangePassword = record.NeedChangePassword,
                 TypedPassword = record.TypedPassword ?? string.Empty,
                 Token = record.Token

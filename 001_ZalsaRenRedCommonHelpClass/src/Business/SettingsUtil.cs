@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using Newtonsoft.Json;
 using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
@@ -115,8 +114,7 @@ namespace ZalsaRen.Red.Common.Business
         /// </summary>
         public string GetTermsAndConditionsByCountryCode(string countryCode)
         {
-            var country = ConfigurationService.GetAllCountryMap().FirstOrDefault(c => c.CountryCode == countryCode);
-            return country?.TermsAndConditions ?? string.Empty;
+            return ConfigurationService.FindCountry(countryCode)?.TermsAndConditions ?? string.Empty;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using ZalsaRen.Red.Common.BusinessModel;
 
@@ -30,6 +31,14 @@ namespace ZalsaRen.Red.Common.Services
             {
                 return JsonConvert.DeserializeObject<List<Country>>(reader.ReadToEnd());
             }
+        }
+
+        /// <summary>
+        /// The country with the given code, or null when the code is empty or no country has it.
+        /// </summary>
+        internal static Country FindCountry(string countryCode)
+        {
+            return string.IsNullOrEmpty(countryCode) ? null : GetAllCountryMap().FirstOrDefault(c => c.CountryCode == countryCode);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -70,7 +69,7 @@ namespace ZalsaRen.Red.Common.Services
 
         private static Uri Address(string countryCode, string path)
         {
-            Country country = ConfigurationService.GetAllCountryMap().FirstOrDefault(c => c.CountryCode == countryCode);
+            Country country = ConfigurationService.FindCountry(countryCode);
             if (country == null || string.IsNullOrEmpty(country.ServiceAddress))
             {
                 throw new ArgumentException("No service address for country '" + countryCode + "'.", nameof(countryCode));
