@@ -174,7 +174,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             IsNotagChecked = true;
 
             var annotation = record != null && record.Type == NavigationType.AnnotationOrganiser
-                ? AnnotationUtil.Instance.GetAnnotationsOfTitle(bookId).FirstOrDefault(a => a.AnnotationCode.ToString() == record.Tag as string)
+                ? FindAnnotation(record.Tag as string)
                 : null;
             if (annotation != null)
             {
@@ -313,7 +313,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         /// </summary>
         public Annotation SelectAnnotation(string annotationCode)
         {
-            var annotation = AnnotationUtil.Instance.GetAnnotationsOfTitle(BookId).FirstOrDefault(a => a.AnnotationCode.ToString() == annotationCode);
+            var annotation = FindAnnotation(annotationCode);
             if (annotation != null)
             {
                 SelectedText = annotation.HighlightText;
@@ -446,6 +446,14 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             BreadcrumbNavs = new ObservableCollection<BreadcrumbNav>(shown);
         }
 
+        /// <summary>
+        /// The annotation of the title read with the given code; null when there is none.
+        /// </summary>
+        private Annotation FindAnnotation(string annotationCode)
+        {
+            return AnnotationUtil.Instance.GetAnnotationsOfTitle(BookId).FirstOrDefault(a => a.AnnotationCode.ToString() == annotationCode);
+        }
+
         private Annotation AddAnnotation(AnnotationSession data)
         {
             return AnnotationUtil.Instance.AddAnnotation(new Annotation
@@ -468,7 +476,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
         private Annotation UpdateAnnotation(AnnotationSession data)
         {
-            var annotation = AnnotationUtil.Instance.GetAnnotationsOfTitle(BookId).FirstOrDefault(a => a.AnnotationCode.ToString() == data.Id);
+            var annotation = FindAnnotation(data.Id);
             if (annotation != null)
             {
                 annotation.Type = data.Type;
