@@ -24,9 +24,6 @@ namespace ZalsaRen.Red.Tests
         /// <summary>The temp folder used as the app root.</summary>
         public string Root { get; }
 
-        /// <summary>The database file.</summary>
-        public string DatabasePath => Path.Combine(Root, GlobalAccess.DatabaseFileName);
-
         /// <summary>Registers a fresh temp folder as the app root and initialises the database there.</summary>
         public static TestDatabase Create()
         {
