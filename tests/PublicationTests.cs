@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -11,6 +10,7 @@ using ZalsaRen.Red.Common.BusinessModel;
 using ZalsaRen.Red.Common.HelpClass;
 using ZalsaRen.Red.Common.Interface;
 using ZalsaRen.Red.Common.Services;
+using ZalsaRen.Red.WPF.Module.Implementation;
 
 namespace ZalsaRen.Red.Tests
 {
@@ -24,12 +24,9 @@ namespace ZalsaRen.Red.Tests
         public PublicationTests(ContentServerFixture server)
         {
             this.server = server;
-            ConfigurationService.CountriesFilePath = server.CountriesFile;
-            IoCContainer.Instance.RegisterInstance<IDevice>(new LoginTests.TestDevice());
-            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipPackage());
+            dir = server.SignInReader();
             IoCContainer.Instance.RegisterInstance<INetwork>(network);
-            dir = TestDatabase.Create();
-            Assert.Equal(LoginStatusEnum.Success, LoginUtil.Instance.ValidateUserLogin("reader@example.com", "reader123", "AU", false, "").Result);
+            IoCContainer.Instance.RegisterInstance<IPackageFile>(new ZipFileManager(dir));
         }
 
         public void Dispose()
@@ -40,7 +37,7 @@ namespace ZalsaRen.Red.Tests
         private static PublicationUtil Util => PublicationUtil.Instance;
 
         /// <summary>"group:book,book" per entry, e.g. "10:201,202 0:401".</summary>
-        private static string Shape(List<PublicationGroup> groups)
+        internal static string Shape(List<PublicationGroup> groups)
         {
             return string.Join(" ", groups.Select(g => g.GroupID + ":" + string.Join(",", g.SortedPublications.Select(p => p.BookId))));
         }
@@ -177,20 +174,6 @@ namespace ZalsaRen.Red.Tests
             Assert.Equal("20:301 0:401 10:201 0:402 10:202 20:302", Shape(Online()));
             SettingsUtil.Instance.OpenGroup();
             Assert.Equal("0:402 20:302,301 10:202,201 0:401", Shape(Util.GetPublicationGroupOffline()));
-        }
-
-        /// <summary>Unpacks with System.IO.Compression, as the module's ZipFileManager does on Windows.</summary>
-        private sealed class ZipPackage : IPackageFile
-        {
-            public void DepressFile(string sourceFileName, string targetPath, CancellationToken cancelToken)
-            {
-                string root = GlobalAccess.DirectoryService.GetAppRootPath();
-                ZipFile.ExtractToDirectory(Path.Combine(root, sourceFileName), Path.Combine(root, targetPath), true);
-            }
-
-            public byte[] UnZipAsync(byte[] bytes) => throw new NotSupportedException();
-
-            public void CreateZipFile(string sourceDirectoryName, string zipFileName) => throw new NotSupportedException();
         }
 
         private sealed class TestNetwork : INetwork
