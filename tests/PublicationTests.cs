@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZalsaRen.Red.Common.Business;
@@ -174,6 +175,48 @@ namespace ZalsaRen.Red.Tests
             Assert.Equal("20:301 0:401 10:201 0:402 10:202 20:302", Shape(Online()));
             SettingsUtil.Instance.OpenGroup();
             Assert.Equal("0:402 20:302,301 10:202,201 0:401", Shape(Util.GetPublicationGroupOffline()));
+        }
+
+        [Fact]
+        public void AnOrderConfirmedInGroupModeOrdersTheGroups()
+        {
+            Online();
+            // The Organise dialog's Confirm: a group takes the place of its first title, its titles keep the list's order.
+            Util.OrganiseDlsOrder(new List<int> { 302, 201, 401, 202, 301, 402 });
+            Assert.Equal("20:302,301 10:201,202 0:401 0:402", Shape(Util.GetPublicationGroupOffline()));
+        }
+
+        [Fact]
+        public void TwoListRefreshesAtOnceEachEndAsAlone()
+        {
+            Online();
+            foreach (int gone in new[] { 998, 999 })   // titles the service no longer lists: removing them asks the folder
+            {
+                GlobalAccess.Instance.Connection.Execute("INSERT INTO DLBook (BookId, Email, ServiceCode, GroupID) VALUES (?, ?, 'AU', 0)",
+                    gone, GlobalAccess.Instance.CurrentUserInfo.Email);
+            }
+            int firstThread = 0;
+            var firstIn = new ManualResetEventSlim();
+            var secondIn = new ManualResetEventSlim();
+            var releaseFirst = new ManualResetEventSlim();
+            var releaseSecond = new ManualResetEventSlim();
+            dir.OnDirectoryExists = path =>
+            {
+                int thread = Environment.CurrentManagedThreadId;
+                bool isFirst = Interlocked.CompareExchange(ref firstThread, thread, 0) == 0 || firstThread == thread;
+                (isFirst ? firstIn : secondIn).Set();
+                (isFirst ? releaseFirst : releaseSecond).Wait();
+            };
+
+            var first = Task.Run(() => Util.GetPublicationGroupOnline().Result);
+            Assert.True(firstIn.Wait(10000));
+            var second = Task.Run(() => Util.GetPublicationGroupOnline().Result);
+            secondIn.Wait(1000);   // reached only while the first refresh's transaction is open, when they overlap
+            releaseFirst.Set();
+            Assert.Equal(RequestStatusEnum.Success, first.Result.RequestStatus);
+            releaseSecond.Set();
+            Assert.Equal(RequestStatusEnum.Success, second.Result.RequestStatus);
+            Assert.Equal("10:201,202 0:401 20:301,302 0:402", Shape(Util.GetPublicationGroupOffline()));
         }
 
         private sealed class TestNetwork : INetwork

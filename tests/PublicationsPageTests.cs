@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Regions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZalsaRen.Red.Common.Business;
@@ -110,6 +112,28 @@ namespace ZalsaRen.Red.Tests
 
             await page.LoadData();
             Assert.Equal("Tax Library(2) 402", Cards(page));
+        }
+
+        [Fact]
+        public async Task ATitleDeletedOnTheUpdatePageLeavesItsList()
+        {
+            var page = new PublicationsPageViewModel();
+            await page.LoadData();
+            await Title(page, 402).Download(true);
+            string file = Path.Combine(server.DataDir, "library.json");
+            var library = JObject.Parse(File.ReadAllText(file));
+            library["titles"].First(t => (int)t["bookId"] == 402)["currentVersion"] = 5;
+            File.WriteAllText(file, library.ToString());
+            await page.LoadData();
+
+            var updates = new UpdatePageViewModel();
+            var parameters = new NavigationParameters { { "allPublicationviewModel", page.Publications } };
+            updates.OnNavigatedTo((NavigationContext)Activator.CreateInstance(typeof(NavigationContext), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { parameters }, null));
+            Assert.Equal(new[] { 402 }, updates.PublicationsCollection.Select(p => p.BookId));
+
+            PublicationUtil.Instance.DeletePublicationByUser(402);   // the card's Delete, once confirmed
+            events.GetEvent<PublicationDeletedEvent>().Publish(402);
+            Assert.Null(updates.PublicationsCollection);
         }
     }
 }

@@ -45,7 +45,13 @@ namespace ZalsaRen.Red.Tests
         public bool CreateDirectory(string path) => Directory.CreateDirectory(Full(path)).Exists;
         public bool InternalFileExists(string fileName) => File.Exists(Full(fileName));
         public bool FileExists(string fileName) => File.Exists(Full(fileName));
-        public bool DirectoryExists(string pathName) => Directory.Exists(Full(pathName));
+        /// <summary>Called with the path each time DirectoryExists is asked, before it answers; a test can pause there.</summary>
+        public Action<string> OnDirectoryExists { get; set; }
+        public bool DirectoryExists(string pathName)
+        {
+            OnDirectoryExists?.Invoke(pathName);
+            return Directory.Exists(Full(pathName));
+        }
         public Task SaveFileToInternal(string fileName, byte[] buffer)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Full(fileName)));

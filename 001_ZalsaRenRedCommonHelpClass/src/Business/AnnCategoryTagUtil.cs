@@ -46,7 +46,7 @@ namespace ZalsaRen.Red.Common.Business
         public void Sort(List<AnnotationTag> tagsInOrder)
         {
             var db = GlobalAccess.Instance.Connection;
-            db.RunInTransaction(() =>
+            GlobalAccess.Instance.RunInTransaction(() =>
             {
                 for (var i = 0; i < tagsInOrder.Count; i++)
                 {
@@ -94,7 +94,7 @@ namespace ZalsaRen.Red.Common.Business
         {
             var db = GlobalAccess.Instance.Connection;
             var id = tagId.ToString();
-            db.RunInTransaction(() =>
+            GlobalAccess.Instance.RunInTransaction(() =>
             {
                 db.Execute("DELETE FROM AnnotationTag WHERE TagId = ? AND Email = ?", id, PublicationContentUtil.CurrentEmail);
                 var rows = db.Query<AnnotationRow>("SELECT * FROM Annotation WHERE Email = ? AND CategoryTagIDs LIKE ?",

@@ -107,7 +107,7 @@ namespace ZalsaRen.Red.Common.Business
             var byDoc = toc.Where(e => !string.IsNullOrEmpty(e.DocId)).GroupBy(e => e.DocId).ToDictionary(g => g.Key, g => g.First());
             var bookTitle = PublicationContentUtil.GetBookTitle(bookId);
             var db = GlobalAccess.Instance.Connection;
-            db.RunInTransaction(() =>
+            GlobalAccess.Instance.RunInTransaction(() =>
             {
                 foreach (var row in db.Query<AnnotationRow>("SELECT * FROM Annotation WHERE BookId = ? AND Status <> ?",
                     bookId, (int)AnnotationStatusEnum.Orphan))

@@ -43,8 +43,9 @@ namespace ZalsaRen.Red.Common.Business
         public void DeletePublicationByUser(int bookId)
         {
             RemovePackage(bookId);
-            Db.Execute("UPDATE DLBook SET Status = ?, LocalVersion = 0, UpdateCount = 0, LocalSize = 0, InstalledDate = NULL " +
-                "WHERE Email = ? AND ServiceCode = ? AND BookId = ?", (int)PublicationStatusEnum.Deleted, Email, ServiceCode, bookId);
+            // In a transaction, so a list refresh storing the rows it read before cannot undo it.
+            GlobalAccess.Instance.RunInTransaction(() => Db.Execute("UPDATE DLBook SET Status = ?, LocalVersion = 0, UpdateCount = 0, LocalSize = 0, InstalledDate = NULL " +
+                "WHERE Email = ? AND ServiceCode = ? AND BookId = ?", (int)PublicationStatusEnum.Deleted, Email, ServiceCode, bookId));
             RaiseRecenthistoryChanged();
         }
 
@@ -137,21 +138,23 @@ namespace ZalsaRen.Red.Common.Business
             {
                 return result;
             }
-            Db.RunInTransaction(() => Store(list));
+            GlobalAccess.Instance.RunInTransaction(() => Store(list));
             result.RequestStatus = RequestStatusEnum.Success;
             result.PublicationViewModels = GetPublicationGroupOffline();
             return result;
         }
 
         /// <summary>
-        /// Saves the flat display order, used when group mode is off. A title listed twice (once per group) takes the
-        /// two positions in the order of its groups.
+        /// Saves the flat display order. A title listed twice (once per group) takes the two positions in the order of
+        /// its groups. When group mode is on, the order of groups is saved too: a group takes the place of its first
+        /// title in the list, and its titles keep their order in the list.
         /// </summary>
         public void OrganiseDlsOrder(List<int> bookIds)
         {
             var rows = Books(true).ToLookup(b => b.BookId);
             var used = new Dictionary<int, int>();
-            Db.RunInTransaction(() =>
+            var groups = new List<PublicationGroupInput>();
+            GlobalAccess.Instance.RunInTransaction(() =>
             {
                 for (int i = 0; i < bookIds.Count; i++)
                 {
@@ -162,7 +165,19 @@ namespace ZalsaRen.Red.Common.Business
                     if (row != null)
                     {
                         Db.Execute("UPDATE DLBook SET SortOrder = ? WHERE RowId = ?", i, row.RowId);
+                        int groupId = row.GroupID ?? 0;
+                        PublicationGroupInput entry = groupId == 0 ? null : groups.Find(g => g.GroupID == groupId);
+                        if (entry == null)
+                        {
+                            entry = new PublicationGroupInput(new List<int>(), groupId);
+                            groups.Add(entry);
+                        }
+                        entry.SortedBookIDs.Add(row.BookId);
                     }
+                }
+                if (SettingsUtil.Instance.GetGroupMode())
+                {
+                    ReorderPublicationGroup(groups);
                 }
             });
         }
@@ -172,7 +187,7 @@ namespace ZalsaRen.Red.Common.Business
         /// </summary>
         public void ReorderInternalPublicationOfGroup(List<int> bookIds, int groupId)
         {
-            Db.RunInTransaction(() =>
+            GlobalAccess.Instance.RunInTransaction(() =>
             {
                 for (int i = 0; i < bookIds.Count; i++)
                 {
@@ -188,7 +203,7 @@ namespace ZalsaRen.Red.Common.Business
         /// </summary>
         public void ReorderPublicationGroup(List<PublicationGroupInput> order)
         {
-            Db.RunInTransaction(() =>
+            GlobalAccess.Instance.RunInTransaction(() =>
             {
                 for (int i = 0; i < order.Count; i++)
                 {
@@ -274,9 +289,9 @@ namespace ZalsaRen.Red.Common.Business
                 string root = directory.GetAppRootPath();
                 Directory.Move(Path.Combine(root, staging), Path.Combine(root, target));
                 long size = directory.GetFiles(target).Sum(f => new FileInfo(f).Length);
-                Db.Execute("UPDATE DLBook SET LocalVersion = CurrentVersion, Status = ?, UpdateCount = 0, InstalledDate = ?, LocalSize = ? " +
+                GlobalAccess.Instance.RunInTransaction(() => Db.Execute("UPDATE DLBook SET LocalVersion = CurrentVersion, Status = ?, UpdateCount = 0, InstalledDate = ?, LocalSize = ? " +
                     "WHERE Email = ? AND ServiceCode = ? AND BookId = ?",
-                    (int)PublicationStatusEnum.NoUpdateAvailable, DateTime.Now, size, Email, ServiceCode, bookId);
+                    (int)PublicationStatusEnum.NoUpdateAvailable, DateTime.Now, size, Email, ServiceCode, bookId));
                 AnnotationUtil.Instance.MarkOrphans(bookId);
                 progress?.Invoke(100, received);
                 result.DownloadStatus = DownLoadEnum.Succeed;

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using SQLite;
@@ -55,6 +56,9 @@ namespace ZalsaRen.Red.Common.HelpClass
             "[TOCTitle] NVARCHAR(500), [VisitedTime] BIGINT)"
         };
 
+        /// <summary>Taken by every transaction on <see cref="Connection"/>.</summary>
+        private readonly object transactionLock = new object();
+
         /// <summary>The one instance.</summary>
         public static GlobalAccess Instance { get; } = new GlobalAccess();
 
@@ -66,6 +70,18 @@ namespace ZalsaRen.Red.Common.HelpClass
 
         /// <summary>The open database, set by <see cref="Init"/>.</summary>
         public SQLiteConnection Connection { get; private set; }
+
+        /// <summary>
+        /// Runs the action in a transaction on <see cref="Connection"/>. The connection keeps one transaction depth, so
+        /// transactions from several threads take turns; one started inside the action nests in it.
+        /// </summary>
+        public void RunInTransaction(Action action)
+        {
+            lock (transactionLock)
+            {
+                Connection.RunInTransaction(action);
+            }
+        }
 
         /// <summary>
         /// Opens the database under the app root, brings its schema up to date and restores a

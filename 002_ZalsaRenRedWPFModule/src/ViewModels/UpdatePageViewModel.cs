@@ -133,6 +133,8 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             // handler, which would refilter twice per download.
             if (!EventAggregator.GetEvent<DownloadedEvent>().Contains(DownloadedCompleted))
                 EventAggregator.GetEvent<DownloadedEvent>().Subscribe(DownloadedCompleted);
+            if (!EventAggregator.GetEvent<PublicationDeletedEvent>().Contains(PublicationDeleted))
+                EventAggregator.GetEvent<PublicationDeletedEvent>().Subscribe(PublicationDeleted);
             if (Publications != null)
             {
                 FilterUpdateAvailablePublications();
@@ -144,6 +146,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             // Unsubscribing here matters because KeepAlive is false, so a handler left in place
             // would keep a discarded page alive and refiltering.
             EventAggregator.GetEvent<DownloadedEvent>().Unsubscribe(DownloadedCompleted);
+            EventAggregator.GetEvent<PublicationDeletedEvent>().Unsubscribe(PublicationDeleted);
         }
 
         private void FilterUpdateAvailablePublications()
@@ -176,6 +179,16 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             // Every finished download triggers a full refilter, so a title whose status has
             // changed drops off the list.
+            FilterUpdateAvailablePublications();
+        }
+
+        /// <summary>
+        /// A title deleted from its card leaves the list, so Update all does not install it again. The list handed
+        /// over is the My loose-leafs page's own, so it is replaced rather than changed.
+        /// </summary>
+        private void PublicationDeleted(int bookId)
+        {
+            Publications = Publications.FindAll(p => p.BookId != bookId);
             FilterUpdateAvailablePublications();
         }
 

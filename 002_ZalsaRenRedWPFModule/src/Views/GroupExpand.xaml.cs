@@ -81,6 +81,21 @@ namespace ZalsaRen.Red.WPF.Module.Views
             }
         }
 
+        /// <summary>
+        /// Open on a card does what a click on the card does: this modal window closes first, so the title opens in
+        /// the main window. The button's command runs after this handler and opens the title.
+        /// </summary>
+        private void Card_Click(object sender, RoutedEventArgs e)
+        {
+            var button = e.OriginalSource as Button;
+            var item = button?.DataContext as PublicationViewModel;
+            if (item != null && button.Command == item.GotoConentCommand && item.PublicationStatus != PublicationStatusEnum.NotDownLoaded)
+            {
+                Close();
+                MainViewModel.Instance.PublicationsPageViewModelInstance.IsGroupExpand = true;
+            }
+        }
+
         private void BookInfo_Click(object sender, RoutedEventArgs e)
         {
             // Same order as the book click: close first, then set the group flag to true.
