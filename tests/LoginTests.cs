@@ -82,6 +82,15 @@ namespace ZalsaRen.Red.Tests
             return file;
         }
 
+        /// <summary>Has the server offer a title at the given version, as raising its currentVersion in library.json does.</summary>
+        internal void OfferVersion(int bookId, int version)
+        {
+            string file = Path.Combine(DataDir, "library.json");
+            var library = JObject.Parse(File.ReadAllText(file));
+            library["titles"].First(t => (int)t["bookId"] == bookId)["currentVersion"] = version;
+            File.WriteAllText(file, library.ToString());
+        }
+
         /// <summary>
         /// Points the countries at this server, registers a test device, opens a fresh database and signs the sample
         /// reader in; the caller clears ConfigurationService.CountriesFilePath when done.

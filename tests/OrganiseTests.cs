@@ -27,6 +27,12 @@ namespace ZalsaRen.Red.Tests
 
         private static int[] Ids(IEnumerable<PublicationViewModel> list) => list.Select(p => p.BookId).ToArray();
 
+        /// <summary>The context a region hands a view model it navigates to with these parameters.</summary>
+        internal static NavigationContext Navigation(NavigationParameters parameters)
+        {
+            return (NavigationContext)Activator.CreateInstance(typeof(NavigationContext), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { parameters }, null);
+        }
+
         /// <summary>What the view's arrow does: swaps a row with the one above and hands the new order over.</summary>
         private static ObservableCollection<PublicationViewModel> MoveUp(ObservableCollection<PublicationViewModel> rows, int index)
         {
@@ -43,7 +49,7 @@ namespace ZalsaRen.Red.Tests
             var page = new PublicationManagementViewModel();
             var titles = PublicationUtil.Instance.GetPublicationOffline().Select(p => new PublicationViewModel(p)).ToList();
             var parameters = new NavigationParameters { { "allPublicationviewModel", titles } };
-            page.OnNavigatedTo((NavigationContext)Activator.CreateInstance(typeof(NavigationContext), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { parameters }, null));
+            page.OnNavigatedTo(Navigation(parameters));
             Assert.True(page.IsGroupModeOn);
             Assert.Equal(new[] { 201, 401, 301, 402 }, Ids(page.PublicationsCollection));
 

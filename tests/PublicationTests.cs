@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
@@ -125,10 +124,7 @@ namespace ZalsaRen.Red.Tests
         {
             Online();
             Download(201);
-            string file = Path.Combine(server.DataDir, "library.json");
-            var library = JObject.Parse(File.ReadAllText(file));
-            library["titles"].First(t => (int)t["bookId"] == 201)["currentVersion"] = 5;
-            File.WriteAllText(file, library.ToString());
+            server.OfferVersion(201, 5);
 
             var book = Online()[0].SortedPublications[0];
             Assert.Equal((201, PublicationStatusEnum.NewVersionAvailable, 2), (book.BookId, book.PublicationStatus, book.UpdateCount));

@@ -1,11 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
@@ -78,10 +76,7 @@ namespace ZalsaRen.Red.Tests
             Assert.True(File.Exists(Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), "Publications", "401", "toc.json")));
             Assert.Equal(string.Empty, page.UpdateAvaliableCount);
 
-            string file = Path.Combine(server.DataDir, "library.json");
-            var library = JObject.Parse(File.ReadAllText(file));
-            library["titles"].First(t => (int)t["bookId"] == 401)["currentVersion"] = 3;
-            File.WriteAllText(file, library.ToString());
+            server.OfferVersion(401, 3);
 
             // A second page starts from the stored list at once, before the service answers.
             var again = new PublicationsPageViewModel();
@@ -120,15 +115,12 @@ namespace ZalsaRen.Red.Tests
             var page = new PublicationsPageViewModel();
             await page.LoadData();
             await Title(page, 402).Download(true);
-            string file = Path.Combine(server.DataDir, "library.json");
-            var library = JObject.Parse(File.ReadAllText(file));
-            library["titles"].First(t => (int)t["bookId"] == 402)["currentVersion"] = 5;
-            File.WriteAllText(file, library.ToString());
+            server.OfferVersion(402, 5);
             await page.LoadData();
 
             var updates = new UpdatePageViewModel();
             var parameters = new NavigationParameters { { "allPublicationviewModel", page.Publications } };
-            updates.OnNavigatedTo((NavigationContext)Activator.CreateInstance(typeof(NavigationContext), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { parameters }, null));
+            updates.OnNavigatedTo(OrganiseTests.Navigation(parameters));
             Assert.Equal(new[] { 402 }, updates.PublicationsCollection.Select(p => p.BookId));
 
             PublicationUtil.Instance.DeletePublicationByUser(402);   // the card's Delete, once confirmed
