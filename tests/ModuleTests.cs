@@ -30,6 +30,8 @@ namespace ZalsaRen.Red.Tests
 
             var vm = new PublicationSettingViewModel();
             Assert.False(vm.ZoomInEnabled || vm.ZoomOutEnabled);
+            events.GetEvent<ZoomInKeyEnterEvent>().Publish(0);
+            events.GetEvent<ZoomOutKeyEnterEvent>().Publish(0);
             vm.SetZoomItemViewState(true);
             Assert.Equal((3, false, true), (vm.CurrentFont.ID, vm.ZoomInEnabled, vm.ZoomOutEnabled));
 
@@ -69,6 +71,8 @@ namespace ZalsaRen.Red.Tests
             zip.DepressFile("5.zip", "out", CancellationToken.None);
             Assert.Equal("[{\"TOCId\":1}]", File.ReadAllText(Path.Combine(dir.Root, "out", "toc.json")));
             Assert.Equal(new byte[] { 0, 1, 2, 255 }, File.ReadAllBytes(Path.Combine(dir.Root, "out", "1.html")));
+            zip.DepressFile("5.zip", "new", CancellationToken.None);
+            Assert.True(File.Exists(Path.Combine(dir.Root, "new", "toc.json")));
 
             Directory.CreateDirectory(Path.Combine(dir.Root, "cancelled"));
             Assert.Throws<System.OperationCanceledException>(

@@ -74,6 +74,13 @@ namespace ZalsaRen.Red.Tests
 
             page.IsGroupModeOn = true;
             Assert.Equal(new[] { 201, 401, 402, 302 }, Ids(page.PublicationsCollection));
+
+            var stray = PublicationUtil.Instance.GetPublicationOffline()[0];
+            stray.BookId = 999;
+            titles[0] = new PublicationViewModel(stray);
+            page.OnNavigatedTo(Navigation(new NavigationParameters { { "allPublicationviewModel", titles } }));
+            page.IsGroupModeOn = false;
+            Assert.Equal(new[] { 201, 202, 401, 301, 402, 302 }, Ids(page.PublicationsCollection));
         }
     }
 }

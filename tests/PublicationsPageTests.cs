@@ -38,6 +38,7 @@ namespace ZalsaRen.Red.Tests
         public void Dispose()
         {
             ConfigurationService.CountriesFilePath = null;
+            PublicationsPageViewModel.EXPANDED_GROUP = null;
         }
 
         /// <summary>The shown cards: a group as "name(titles)", a title by its id.</summary>
@@ -107,6 +108,57 @@ namespace ZalsaRen.Red.Tests
 
             await page.LoadData();
             Assert.Equal("Tax Library(2) 402", Cards(page));
+
+            page.ExpandGroup(page.FiltedPublications[0]);   // the next page expands it again
+            PublicationUtil.Instance.DeletePublicationGroup(10);
+            PublicationUtil.Instance.DeletePublicationByUser(402);
+            var empty = new PublicationsPageViewModel();
+            await empty.LoadData();
+            Assert.Equal((null, false), (empty.Publications, empty.IsGroupExpand));
+        }
+
+        [Fact]
+        public async Task ACardDraggedInGroupModeLandsAfterTheWholeCardBeforeIt()
+        {
+            var page = new PublicationsPageViewModel();
+            await page.LoadData();
+            var cards = page.FiltedPublications;
+            var tax = cards[0];
+            cards.Remove(tax);
+            cards.Insert(2, tax);   // dropped after Property Loans
+            Assert.Equal("0:401 20:301,302 10:201,202 0:402", PublicationTests.Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
+
+            var single = cards[3];
+            cards.Remove(single);
+            cards.Insert(2, single);   // 402 dropped after Property Loans
+            Assert.Equal("0:401 20:301,302 0:402 10:201,202", PublicationTests.Shape(PublicationUtil.Instance.GetPublicationGroupOffline()));
+        }
+
+        [Fact]
+        public async Task ReorderingAGroupUnderALoanFilterKeepsItsOtherMembers()
+        {
+            string library = Path.Combine(server.DataDir, "library.json");
+            string saved = File.ReadAllText(library);
+            try
+            {
+                var edited = Newtonsoft.Json.Linq.JObject.Parse(saved);
+                ((Newtonsoft.Json.Linq.JArray)edited["holdings"]).Add(Newtonsoft.Json.Linq.JObject.FromObject(
+                    new { email = "reader@example.com", bookId = 401, groupID = 20, isLoan = false, daysRemaining = 0 }));
+                File.WriteAllText(library, edited.ToString());
+                var page = new PublicationsPageViewModel();
+                await page.LoadData();
+                page.SelectedFilter = "Loan";
+                page.ExpandGroup(page.FiltedPublications[0]);
+                var members = page.SelectedPublicationsInGroup;
+                var last = members[1];
+                members.Remove(last);
+                members.Insert(0, last);
+                Assert.Equal(new[] { 201, 202, 401, 302, 301, 401, 402 }, page.Publications.Select(p => p.BookId));
+            }
+            finally
+            {
+                File.WriteAllText(library, saved);
+            }
         }
 
         [Fact]

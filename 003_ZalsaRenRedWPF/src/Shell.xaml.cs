@@ -19,7 +19,7 @@ namespace ZalsaRen.Red.WPF
         {
             InitializeComponent();
 
-            icon.Icon = System.Drawing.Icon.ExtractAssociatedIcon(Assembly.GetEntryAssembly().ManifestModule.Name);
+            icon.Icon = System.Drawing.Icon.ExtractAssociatedIcon(Assembly.GetEntryAssembly().Location);
             icon.Text = "VelnoVio";
             icon.DoubleClick +=
                 delegate
@@ -30,6 +30,9 @@ namespace ZalsaRen.Red.WPF
                     Show();
                 };
             icon.MouseClick += ni_MouseClick;
+            // Every way out (closing the window, or Exit from the header) ends the process, and
+            // the icon leaves the tray with it.
+            AppDomain.CurrentDomain.ProcessExit += delegate { icon.Dispose(); };
             LocationChanged += WindowEventbindingViewModel.WindowPositionChanged;
             SizeChanged += WindowEventbindingViewModel.WindowSizeChanged;
         }

@@ -28,8 +28,15 @@ namespace ZalsaRen.Red.WPF
                 }
                 catch (Exception)
                 {
-                    using (EventWaitHandle eventWaitHandle2 = new EventWaitHandle(false, EventResetMode.AutoReset, eventWaitHandleName))
+                    using (EventWaitHandle eventWaitHandle2 = new EventWaitHandle(false, EventResetMode.AutoReset, eventWaitHandleName, out bool createdNew))
                     {
+                        // A copy started at the same moment may have created the event since the
+                        // open failed; that copy is signalled and this process exits.
+                        if (!createdNew)
+                        {
+                            eventWaitHandle2.Set();
+                            Environment.Exit(0);
+                        }
                         // A timeout of -1 waits forever. Because executeOnlyOnce is false, every
                         // later launch fires the callback again.
                         ThreadPool.RegisterWaitForSingleObject(eventWaitHandle2, WaitOrTimerCallback, app, -1, false);

@@ -207,14 +207,14 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             {
                 if (ServiceFactory.GetService<INotificationService>().Confirm("Delete " + createAnViewModel.AnnotationTitle + "? ", string.Empty))
                 {
+                    // The selection has no stored annotation yet, so the host is not told. This
+                    // flag must be set before the popups close: it stops the close handler from
+                    // turning the cancelled selection into a new annotation.
+                    IsCancelHighlight = true;
                     popup.StaysOpen = false;
                     HighlightPopup.StaysOpen = false;
                     this.popup.IsOpen = false;
                     HighlightPopup.IsOpen = false;
-                    // The selection has no stored annotation yet, so the host is not told. This
-                    // flag stops the close handler from turning the cancelled selection into a new
-                    // annotation.
-                    IsCancelHighlight = true;
                 }
                 else
                 {

@@ -41,11 +41,11 @@ namespace ZalsaRen.Red.WPF.Module.Implementation
                 }
                 else
                 {
-                    ManagementObjectSearcher manSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia");
-                    // Only the first physical media entry is used; a null SerialNumber throws
-                    // here.
+                    using ManagementObjectSearcher manSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia");
+                    // Only the first physical media entry that reports a serial number is used.
                     foreach (ManagementObject wmi_HD in manSearcher.Get())
                     {
+                        if (wmi_HD["SerialNumber"] == null) continue;
                         biosID = wmi_HD["SerialNumber"].ToString().Trim();
                         deviceID = cryptogram.GetMD5(biosID);
                         break;
@@ -54,9 +54,10 @@ namespace ZalsaRen.Red.WPF.Module.Implementation
             }
             else
             {
-                ManagementObjectSearcher manSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia");
+                using ManagementObjectSearcher manSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMedia");
                 foreach (ManagementObject wmi_HD in manSearcher.Get())
                 {
+                    if (wmi_HD["SerialNumber"] == null) continue;
                     // Raw, unhashed serial, unlike the hashed id for other installs.
                     deviceID = wmi_HD["SerialNumber"].ToString().Trim();
                     break;
@@ -94,8 +95,8 @@ namespace ZalsaRen.Red.WPF.Module.Implementation
         private string identifier(string wmiClass, string wmiProperty)
         {
             string result = "";
-            System.Management.ManagementClass mc = new System.Management.ManagementClass(wmiClass);
-            System.Management.ManagementObjectCollection moc = mc.GetInstances();
+            using System.Management.ManagementClass mc = new System.Management.ManagementClass(wmiClass);
+            using System.Management.ManagementObjectCollection moc = mc.GetInstances();
             foreach (System.Management.ManagementObject mo in moc)
             {
                 // Takes the first instance whose property reads without error; a null value throws

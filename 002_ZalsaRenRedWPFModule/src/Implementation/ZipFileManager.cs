@@ -79,8 +79,9 @@ namespace ZalsaRen.Red.WPF.Module.Implementation
             {
                 string filePath = GetEntryPath(destinationFolder, entry);
 
-                // Existing files are overwritten; the parent folder must already exist, which
-                // relies on directory entries arriving first.
+                // Existing files are overwritten; the parent folder is made first, as an archive
+                // need not hold directory entries and the target folder may not exist yet.
+                Directory.CreateDirectory(Path.GetDirectoryName(filePath));
                 using (Stream fileStream = File.Create(filePath))
                 {
                     unZipFileStream.CopyTo(fileStream);

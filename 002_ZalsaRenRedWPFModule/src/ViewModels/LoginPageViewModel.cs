@@ -346,11 +346,11 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 case LoginStatusEnum.InvalidEmailAndValidPwdMsg:
                     ServiceFactory.GetService<INotificationService>().Info(Properties.Resources.InvalidemailAndValidPwdMsg);
                     InvalidEmail = true;
-                    InvalidPassword = true;
+                    InvalidPassword = false;
                     break;
                 case LoginStatusEnum.ValidEmailAndInvalidPwdMsg:
                     ServiceFactory.GetService<INotificationService>().Info(Properties.Resources.ValidemailAndInvalidPwdMsg);
-                    InvalidEmail = true;
+                    InvalidEmail = false;
                     InvalidPassword = true;
                     break;
                 case LoginStatusEnum.InvalidEmailAndInvalidPwdMsg:

@@ -277,10 +277,10 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 }
             }
 
-            // The existing view models are reused only when book ids are unique and the counts
-            // match, which keeps download state. Find assumes every stored book is still in
-            // Publications; a missing one gives a null item.
-            if (PublicationsPageViewModel.IsBookIdUnique && groupOffLineEditionList.Count == Publications.Count)
+            // The existing view models are reused only when book ids are unique, the counts match
+            // and every stored book is still in Publications, which keeps download state.
+            if (PublicationsPageViewModel.IsBookIdUnique && groupOffLineEditionList.Count == Publications.Count
+                && groupOffLineEditionList.TrueForAll(book => Publications.Exists(b => b.BookId == book.BookId)))
             {
                 foreach (var book in groupOffLineEditionList)
                 {

@@ -1092,6 +1092,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
               IsDownloading = false;
               DownloadFailed = false;
               Expired = true;
+              ShowUpdateBtn = false;
 
               if (PublicationStatus == PublicationStatusEnum.NotDownLoaded)
               {
@@ -1104,6 +1105,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
               }
               else
               {
+                  ShowDownloadBtn = false;
                   BookStatusLabel1 = Properties.Resources.ExpiredText;
                   BookStatusLabel2 = Properties.Resources.CurrencyDateText + this.CurrencyDate;
               }

@@ -457,17 +457,17 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             }
             else if (SelectedFilter == PublicationsPageViewModel.FILTER_VALUE_LOAN)
             {
-                bookWithFilter = Publications.FindAll(x => x.IsLoan);
+                bookWithFilter = Publications?.FindAll(x => x.IsLoan);
             }
             else if (SelectedFilter == PublicationsPageViewModel.FILTER_VALUE_SUBSCRIPTION)
             {
-                bookWithFilter = Publications.FindAll(x => !x.IsLoan);
+                bookWithFilter = Publications?.FindAll(x => !x.IsLoan);
             }
 
             // This uses a plain loan filter even when book ids repeat. The members come from
-            // Publications and follow its order.
+            // Publications and follow its order; with no titles the group has none.
             SelectedPublicationsInGroup = new ObservableCollection<PublicationViewModel>(
-                bookWithFilter.FindAll(
+                (bookWithFilter ?? new List<PublicationViewModel>()).FindAll(
                     p => p.Group.GroupID == selectedGroup.Group.GroupID));
 
             if (SelectedPublicationsInGroup.Count > 0)
@@ -662,7 +662,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 HasHistory = false;
                 // The history lists are rebuilt on each call; a count of 10 limits it to the
                 // latest items.
-                HistoryPublications = new ObservableCollection<RecentHistoryItem>(historyPublications);
+                HistoryPublications = new ObservableCollection<RecentHistoryItem>();
             }
             else
             {
@@ -739,12 +739,13 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                         SelectedPublicationsInGroup.Select(x => x.BookId).ToList(),
                         movedItem.Group.GroupID);
 
-                    // The group's old position is taken before its members are removed, so the
-                    // reordered members from the expanded view go back into the same place.
+                    // The group's old position is taken before its shown members are removed, so
+                    // the reordered members from the expanded view go back into the same place,
+                    // ahead of any members the filter hides.
                     var groupIndex =
                         Publications.FindIndex(p => p.Group.GroupID == movedItem.Group.GroupID);
 
-                    Publications.RemoveAll(p => p.Group.GroupID == movedItem.Group.GroupID);
+                    Publications.RemoveAll(p => SelectedPublicationsInGroup.Contains(p));
                     Publications.InsertRange(groupIndex, SelectedPublicationsInGroup);
                 }
                 else
@@ -752,33 +753,20 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                     List<PublicationViewModel> group;
                     if (movedItem.GroupDynamicInfo.IsGrouped)
                     {
-                        // The index comes from the shown list, where a group takes one slot, but
-                        // is used in Publications, where a group takes one slot per member; the
-                        // two agree only while the items before it are single titles.
                         var iNewIndex = FiltedPublications.IndexOf(movedItem);
                         //Move group as to new index
                         group = Publications.FindAll(p => p.Group.GroupID == movedItem.Group.GroupID);
                         Publications.RemoveAll(p => p.Group.GroupID == movedItem.Group.GroupID);
-                        Publications.InsertRange(iNewIndex, group);
+                        Publications.InsertRange(IndexAfterShownCard(iNewIndex), group);
                     }
                     else
                     {
                         //Move single item
                         Int32 index = FiltedPublications.IndexOf(movedItem);
-                        // When the moved single title lands right after a collapsed group card,
-                        // its index in the shown list is turned into the index of the last member
-                        // of that group found there, so it is placed beside the group rather than
-                        // inside it.
-                        if (index > 0 &&
-                            FiltedPublications[index - 1].GroupDynamicInfo.IsGrouped &&
-                            FiltedPublications[index - 1].GroupDynamicInfo.IsFirstTitleInGroup)
-                        {
-                            index = FiltedPublications
-                                .ToList()
-                                .FindLastIndex(b => b.Group.GroupID == FiltedPublications[index - 1].Group.GroupID);
-                        }
                         Publications.Remove(movedItem);
-                        Publications.Insert(index, movedItem);
+                        // When the moved single title lands right after a collapsed group card,
+                        // it is placed after the last member of that group rather than inside it.
+                        Publications.Insert(IndexAfterShownCard(index), movedItem);
                     }
                     //Save new order
                     Int32 groupId = 0;
@@ -804,6 +792,19 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                         .ReorderPublicationGroup(newOrderList);
                 }
             }
+        }
+
+        /// <summary>
+        /// The place in Publications for a card moved to shownIndex in FiltedPublications, where a
+        /// group takes one card but one slot per member in Publications: right after every title
+        /// of the card shown before it, or 0 at the top.
+        /// </summary>
+        private int IndexAfterShownCard(int shownIndex)
+        {
+            if (shownIndex == 0)
+                return 0;
+            var card = FiltedPublications[shownIndex - 1];
+            return Publications.FindLastIndex(b => b == card || (card.Group.GroupID != 0 && b.Group.GroupID == card.Group.GroupID)) + 1;
         }
 
         #endregion

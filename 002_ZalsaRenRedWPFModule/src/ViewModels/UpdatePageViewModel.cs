@@ -202,8 +202,9 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             if (isOnline)
             {
                 // Downloads run one after another because each is awaited; titles that are already
-                // downloading are skipped rather than started twice.
-                foreach (var publication in PublicationsCollection)
+                // downloading are skipped rather than started twice. With nothing to update the
+                // collection is null and there is nothing to do.
+                foreach (var publication in PublicationsCollection ?? Enumerable.Empty<PublicationViewModel>())
                 {
                     if (!publication.IsDownloading)
                     {

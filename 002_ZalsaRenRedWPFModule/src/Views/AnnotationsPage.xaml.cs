@@ -274,9 +274,9 @@ namespace ZalsaRen.Red.WPF.Module.Views
         {
             string keyword = SearchTextBox.Text.Trim();
             AnnotationsPageViewModel viewmodel = this.DataContext as AnnotationsPageViewModel;
-            // Empty keywords are ignored here; resetting the search happens in KeyWordChanged
-            // instead.
-            if (!string.IsNullOrEmpty(keyword) && viewmodel != null)
+            // Empty keywords and the placeholder are ignored here; resetting the search happens in
+            // KeyWordChanged instead.
+            if (!string.IsNullOrEmpty(keyword) && keyword != "Search Annotations" && viewmodel != null)
             { viewmodel.SearchAnnotation(keyword); }
         }
 

@@ -80,8 +80,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
             if (SelectedIndexForSort == 0)
                 return;
             OrganizeLooseLeafList(SelectedIndexForSort, "UP");
-            if (SelectedIndexForSort != 0)
-                SelectedIndexForSort--;
+            // The move selects the item's new place, and SelectionChanged has already stored it.
+            SelectedIndexForSort = lstOrganiseLooseLeafs.SelectedIndex;
         }
 
         private void ImageMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -90,8 +90,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             if (SelectedIndexForSort == lstOrganiseLooseLeafs.Items.Count - 1)
                 return;
             OrganizeLooseLeafList(SelectedIndexForSort, "DOWN");
-            if (SelectedIndexForSort < lstOrganiseLooseLeafs.Items.Count)
-                SelectedIndexForSort++;
+            SelectedIndexForSort = lstOrganiseLooseLeafs.SelectedIndex;
         }
 
         private void lstOrganiseLooseLeafs_SelectionChanged(object sender, SelectionChangedEventArgs e)

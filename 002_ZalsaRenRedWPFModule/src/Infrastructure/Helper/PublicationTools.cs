@@ -19,7 +19,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             string full_name = string.Empty;
             if (!string.IsNullOrEmpty(base64))
             {
-                var md5CryptoService = new MD5CryptoServiceProvider();
+                using var md5CryptoService = new MD5CryptoServiceProvider();
                 // Base64 text is plain ASCII, so the hash does not depend on the system code page.
                 var md5_text = md5CryptoService.ComputeHash(Encoding.Default.GetBytes(base64));
                 var md5_hash = BitConverter.ToString(md5_text).Replace("-", "");
