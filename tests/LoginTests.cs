@@ -85,10 +85,18 @@ namespace ZalsaRen.Red.Tests
         /// <summary>Has the server offer a title at the given version, as raising its currentVersion in library.json does.</summary>
         internal void OfferVersion(int bookId, int version)
         {
+            EditLibrary(library => library["titles"].First(t => (int)t["bookId"] == bookId)["currentVersion"] = version);
+        }
+
+        /// <summary>Applies an edit to the server's library.json and returns the text it held before.</summary>
+        internal string EditLibrary(Action<JObject> edit)
+        {
             string file = Path.Combine(DataDir, "library.json");
-            var library = JObject.Parse(File.ReadAllText(file));
-            library["titles"].First(t => (int)t["bookId"] == bookId)["currentVersion"] = version;
+            string before = File.ReadAllText(file);
+            var library = JObject.Parse(before);
+            edit(library);
             File.WriteAllText(file, library.ToString());
+            return before;
         }
 
         /// <summary>

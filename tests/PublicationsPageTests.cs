@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using ZalsaRen.Red.Common.Business;
 using ZalsaRen.Red.Common.BusinessModel;
@@ -137,14 +138,10 @@ namespace ZalsaRen.Red.Tests
         [Fact]
         public async Task ReorderingAGroupUnderALoanFilterKeepsItsOtherMembers()
         {
-            string library = Path.Combine(server.DataDir, "library.json");
-            string saved = File.ReadAllText(library);
+            string saved = server.EditLibrary(library => ((JArray)library["holdings"]).Add(JObject.FromObject(
+                new { email = "reader@example.com", bookId = 401, groupID = 20, isLoan = false, daysRemaining = 0 })));
             try
             {
-                var edited = Newtonsoft.Json.Linq.JObject.Parse(saved);
-                ((Newtonsoft.Json.Linq.JArray)edited["holdings"]).Add(Newtonsoft.Json.Linq.JObject.FromObject(
-                    new { email = "reader@example.com", bookId = 401, groupID = 20, isLoan = false, daysRemaining = 0 }));
-                File.WriteAllText(library, edited.ToString());
                 var page = new PublicationsPageViewModel();
                 await page.LoadData();
                 page.SelectedFilter = "Loan";
@@ -157,7 +154,7 @@ namespace ZalsaRen.Red.Tests
             }
             finally
             {
-                File.WriteAllText(library, saved);
+                File.WriteAllText(Path.Combine(server.DataDir, "library.json"), saved);
             }
         }
 
