@@ -158,10 +158,10 @@ namespace ZalsaRen.Red.Common.Business
             {
                 for (int i = 0; i < bookIds.Count; i++)
                 {
-                    int n;
-                    used.TryGetValue(bookIds[i], out n);
-                    BookRecord row = rows[bookIds[i]].Skip(n).FirstOrDefault();
-                    used[bookIds[i]] = n + 1;
+                    int seen;
+                    used.TryGetValue(bookIds[i], out seen);
+                    BookRecord row = rows[bookIds[i]].Skip(seen).FirstOrDefault();
+                    used[bookIds[i]] = seen + 1;
                     if (row != null)
                     {
                         Db.Execute("UPDATE DLBook SET SortOrder = ? WHERE RowId = ?", i, row.RowId);

@@ -9,7 +9,7 @@ namespace ZalsaRen.Red.Common.HelpClass
         /// Existing User rows get an empty string rather than null for TypedPassword, because
         /// SQLite applies the column default to rows already present.
         /// </summary>
-        private const string addColumnTypePassword = "ALTER TABLE User ADD COLUMN " +
+        private const string addColumnTypedPassword = "ALTER TABLE User ADD COLUMN " +
                                                      " TypedPassword nvarchar(50) default ''";
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace ZalsaRen.Red.Common.HelpClass
             // The dictionary table is created first and does not depend on the DLBook or User
             // columns, so its position here carries no ordering need.
             db.Execute(addSearchTermDictionaryTable);
-            db.Execute(addColumnTypePassword);
+            db.Execute(addColumnTypedPassword);
             db.Execute(addColumnImageString);
             db.Execute(addColumnImageSyncTime);
             db.Execute(addColumnHVSummary);

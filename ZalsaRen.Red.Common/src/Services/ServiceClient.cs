@@ -20,7 +20,7 @@ namespace ZalsaRen.Red.Common.Services
     {
         private readonly object gate = new object();
         private HttpClient client;
-        private string clientProxy;
+        private string clientProxyKey;
 
         /// <summary>
         /// The shared client.
@@ -103,7 +103,7 @@ namespace ZalsaRen.Red.Common.Services
                 : string.Join("\n", proxy.Host, proxy.Port, proxy.EnableProxyCredential, proxy.UserName, proxy.Password);
             lock (gate)
             {
-                if (client == null || key != clientProxy)
+                if (client == null || key != clientProxyKey)
                 {
                     var handler = new HttpClientHandler();
                     if (key.Length > 0)
@@ -126,7 +126,7 @@ namespace ZalsaRen.Red.Common.Services
                         handler.UseProxy = true;
                     }
                     client = new HttpClient(handler);
-                    clientProxy = key;
+                    clientProxyKey = key;
                 }
                 return client;
             }
