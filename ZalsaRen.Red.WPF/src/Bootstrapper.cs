@@ -46,7 +46,7 @@ namespace ZalsaRen.Red.WPF
 
             IoCContainer.Instance.RegisterInstance<IDevice>(new WindowsDevice());
             IoCContainer.Instance.RegisterInstance<IDirectory>(new FileDirectory());
-            IoCContainer.Instance.RegisterInstance<INetwork>(new Red.WPF.Module.Implementation.Network());
+            IoCContainer.Instance.RegisterInstance<INetwork>(new Network());
             IoCContainer.Instance.RegisterInstance<IEventAggregator>(new EventAggregator());
             IoCContainer.Instance.RegisterInstance<IPackageFile>(
                  new ZipFileManager(IoCContainer.Instance.ResolveInterface<IDirectory>()));

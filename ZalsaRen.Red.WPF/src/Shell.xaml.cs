@@ -29,7 +29,7 @@ namespace ZalsaRen.Red.WPF
                     Activate();
                     Show();
                 };
-            icon.MouseClick += ni_MouseClick;
+            icon.MouseClick += icon_MouseClick;
             // Every way out (closing the window, or Exit from the header) ends the process, and
             // the icon leaves the tray with it.
             AppDomain.CurrentDomain.ProcessExit += delegate { icon.Dispose(); };
@@ -64,7 +64,7 @@ namespace ZalsaRen.Red.WPF
         /// <summary>
         /// Any mouse button opens the tray menu defined in the window resources.
         /// </summary>
-        private void ni_MouseClick(object sender, MouseEventArgs e)
+        private void icon_MouseClick(object sender, MouseEventArgs e)
         {
             var menu = (System.Windows.Controls.ContextMenu)FindResource("NotifierContextMenu");
             menu.IsOpen = true;

@@ -28,18 +28,18 @@ namespace ZalsaRen.Red.WPF
                 }
                 catch (Exception)
                 {
-                    using (EventWaitHandle eventWaitHandle2 = new EventWaitHandle(false, EventResetMode.AutoReset, eventWaitHandleName, out bool createdNew))
+                    using (EventWaitHandle ownEventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, eventWaitHandleName, out bool createdNew))
                     {
                         // A copy started at the same moment may have created the event since the
                         // open failed; that copy is signalled and this process exits.
                         if (!createdNew)
                         {
-                            eventWaitHandle2.Set();
+                            ownEventWaitHandle.Set();
                             Environment.Exit(0);
                         }
                         // A timeout of -1 waits forever. Because executeOnlyOnce is false, every
                         // later launch fires the callback again.
-                        ThreadPool.RegisterWaitForSingleObject(eventWaitHandle2, WaitOrTimerCallback, app, -1, false);
+                        ThreadPool.RegisterWaitForSingleObject(ownEventWaitHandle, ActivateMainWindow, app, -1, false);
                     }
                 }
             }
@@ -52,7 +52,7 @@ namespace ZalsaRen.Red.WPF
             }
         }
 
-        private static void WaitOrTimerCallback(object state, bool timedOut)
+        private static void ActivateMainWindow(object state, bool timedOut)
         {
             var app = (Application)state;
             // The callback runs on a thread-pool thread, so window calls are marshalled onto the
