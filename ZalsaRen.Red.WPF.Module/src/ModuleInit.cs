@@ -37,23 +37,22 @@ namespace ZalsaRen.Red.WPF.Module
             // shares the same one.
             container.RegisterInstance(typeof(INotificationService), new NotificationService(), new ContainerControlledLifetimeManager());
             container.RegisterInstance(typeof(IDialogService), new DialogService(), new ContainerControlledLifetimeManager());
-            // These names must match the ViewNames constants exactly, because region navigation
-            // resolves views by name; a mismatch fails at navigation time, not at registration.
-            container.RegisterType<object, PublicationsPage>("MyPublication");
-            container.RegisterType<object, ContentPage>("ContentPage");
-            container.RegisterType<object, LoginPage>("LoginPage");
+            // Region navigation resolves views by these ViewNames.
+            container.RegisterType<object, PublicationsPage>(ViewNames.MyPublication);
+            container.RegisterType<object, ContentPage>(ViewNames.Content);
+            container.RegisterType<object, LoginPage>(ViewNames.LoginPage);
 
-            container.RegisterType<object, HeaderControlView>("HeaderControlView");
+            container.RegisterType<object, HeaderControlView>(ViewNames.HeaderControlView);
 
-            container.RegisterType<object, AnnotationsPage>("AnnotationsPage");
+            container.RegisterType<object, AnnotationsPage>(ViewNames.AnnotationsPage);
 
-            container.RegisterType<object, ViewtourLoginPage>("ViewtourLoginPage");
+            container.RegisterType<object, ViewtourLoginPage>(ViewNames.ViewtourLogin);
 
-            container.RegisterType<object, PublicaitonInfoPage>("PublicaitonInfoPage");
+            container.RegisterType<object, PublicaitonInfoPage>(ViewNames.PublicaitonInfoPage);
 
-            container.RegisterType<object, PublicationManagement>("PublicationManagement");
+            container.RegisterType<object, PublicationManagement>(ViewNames.PublicationManagement);
 
-            container.RegisterType<object, UpdatePage>("UpdatePage");
+            container.RegisterType<object, UpdatePage>(ViewNames.UpdateAllPage);
         }
 
         /// <summary>

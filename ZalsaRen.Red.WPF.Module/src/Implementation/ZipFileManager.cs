@@ -134,8 +134,8 @@ namespace ZalsaRen.Red.WPF.Module.Implementation
                     foreach (var file in files)
                     {
                         FileInfo fileInfo = new FileInfo(file);
-                        var fileFullName = fileInfo.Name;
-                        var entry = archive.CreateEntry(fileFullName);
+                        var entryName = fileInfo.Name;
+                        var entry = archive.CreateEntry(entryName);
                         using (var entryStream = fileInfo.OpenRead())
                         using (var stream = entry.Open())
                             entryStream.CopyTo(stream);

@@ -1,4 +1,3 @@
-using System;
 namespace ZalsaRen.Red.WPF.Module.Infrastructure
 {
     using System;

@@ -1,4 +1,3 @@
-using ZalsaRen.Red.WPF.Module.ViewModels;
 namespace ZalsaRen.Red.WPF.Module.Infrastructure
 {
     /// <summary>

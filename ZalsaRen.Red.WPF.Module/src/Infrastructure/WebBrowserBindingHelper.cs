@@ -44,10 +44,10 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure
             string htmlTemplateString = HtmlTools.HtmlTemplateToString();
 
             //FONTSIZE#
-            var selectedFontSize = (int)AppServiceBase<SettingsUtil>.Instance.GetFontSize();
+            var fontSizeIndex = AppServiceBase<SettingsUtil>.Instance.GetFontSize();
             // The saved font size setting is used as an index, so it must fall within
             // FONTSIZE_LIST.
-            FontMenuItem fontSize = HtmlTools.FONTSIZE_LIST[selectedFontSize];
+            FontMenuItem fontSize = HtmlTools.FONTSIZE_LIST[fontSizeIndex];
             string outerFontSize = fontSize.Size.ToString();
             htmlTemplateString = htmlTemplateString.Replace("#FONTSIZE#", outerFontSize);
 
@@ -70,7 +70,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure
 
             // 获取 Base Url 后面使用
             var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            htmlTemplateString = htmlTemplateString.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", baseDirectory);
+            htmlTemplateString = htmlTemplateString.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, baseDirectory);
             browser.NavigateToString(htmlTemplateString);
         }
 
@@ -80,13 +80,12 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure
         /// </summary>
         public static async Task<string> GetPrintHtmlString(string body)
         {
-            string htmlString = body;
             string local_css;
             string htmlTemplateString = HtmlTools.PrintTemplateToString();
 
             //FONTSIZE#
-            var selectedFontSize = (int)AppServiceBase<SettingsUtil>.Instance.GetFontSize();
-            FontMenuItem fontSize = HtmlTools.FONTSIZE_LIST[selectedFontSize];
+            var fontSizeIndex = AppServiceBase<SettingsUtil>.Instance.GetFontSize();
+            FontMenuItem fontSize = HtmlTools.FONTSIZE_LIST[fontSizeIndex];
             string outerFontSize = fontSize.Size.ToString();
             htmlTemplateString = htmlTemplateString.Replace("#FONTSIZE#", outerFontSize);
 
@@ -100,11 +99,11 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure
             //OSPREY_CSS#
             htmlTemplateString = htmlTemplateString.Replace("#OSPREY_CSS#", HtmlTools.GetOspreyCss());
 
-            htmlTemplateString = htmlTemplateString.Replace("#BODY#", htmlString);
+            htmlTemplateString = htmlTemplateString.Replace("#BODY#", body);
 
             // 获取 Base Url 后面使用
             var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            htmlTemplateString = htmlTemplateString.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", baseDirectory);
+            htmlTemplateString = htmlTemplateString.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, baseDirectory);
 
             return htmlTemplateString;
         }

@@ -28,12 +28,12 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Dialog
                         new Action(
                              () =>
                              {
-                                T so_window = (T)Activator.CreateInstance(typeof(T));
-                                so_window.ShowInTaskbar = false;
+                                T window = (T)Activator.CreateInstance(typeof(T));
+                                window.ShowInTaskbar = false;
                                 // An owned, taskbar-less window stays in front of its owner and
                                 // minimizes with it, so it behaves as a child of the top window.
-                                so_window.Owner = ControlHelper.GetTopWindow();
-                                so_window.Show();
+                                window.Owner = ControlHelper.GetTopWindow();
+                                window.Show();
                              }));
         }
 
@@ -94,11 +94,11 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Dialog
                                 // T needs a parameterless constructor. The context is assigned as
                                 // DataContext after construction, unlike ShowDialogWithParam,
                                 // which hands it to the constructor.
-                                T so_window = (T)Activator.CreateInstance(typeof(T));
-                                so_window.ShowInTaskbar = false;
-                                so_window.Owner = ControlHelper.GetTopWindow();
-                                so_window.DataContext = dataContext;
-                                so_window.Show();
+                                T window = (T)Activator.CreateInstance(typeof(T));
+                                window.ShowInTaskbar = false;
+                                window.Owner = ControlHelper.GetTopWindow();
+                                window.DataContext = dataContext;
+                                window.Show();
                              }));
         }
 
@@ -114,11 +114,11 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Dialog
                              {
                                 // This is the modal form of ShowDialog<T, TData>, with the same
                                 // constructor rule and the same early return to the caller.
-                                T so_window = (T)Activator.CreateInstance(typeof(T));
-                                so_window.ShowInTaskbar = false;
-                                so_window.Owner = ControlHelper.GetTopWindow();
-                                so_window.DataContext = dataContext;
-                                so_window.ShowDialog();
+                                T window = (T)Activator.CreateInstance(typeof(T));
+                                window.ShowInTaskbar = false;
+                                window.Owner = ControlHelper.GetTopWindow();
+                                window.DataContext = dataContext;
+                                window.ShowDialog();
                              }));
         }
     }

@@ -50,25 +50,25 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             string strBaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
             // The marker comment is replaced with the application folder so that asset links in
             // the template point to files beside the executable.
-            return Resources.htmlDoc.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", strBaseDirectory);
+            return Resources.htmlDoc.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, strBaseDirectory);
         }
 
         public static string PrintTemplateToString()
         {
             string strBaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            return Resources.HtmlPrint.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", strBaseDirectory);
+            return Resources.HtmlPrint.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, strBaseDirectory);
         }
 
         public static string IndexTemplateToString()
         {
             string strBaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            return Resources.HtmlIndex.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", strBaseDirectory);
+            return Resources.HtmlIndex.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, strBaseDirectory);
         }
 
         public static string PrintAnnotationTemplateToString()
         {
             string strBaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            return Resources.HtmlAnnotations.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", strBaseDirectory);
+            return Resources.HtmlAnnotations.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, strBaseDirectory);
         }
 
         public static void Copy(string content)
@@ -80,7 +80,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
         public static string DictionaryTemplateToString()
         {
             string strBaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            return Resources.HtmlDictionary.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", strBaseDirectory);
+            return Resources.HtmlDictionary.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, strBaseDirectory);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             // Images go in first so that the next line also replaces the base-directory markers
             // inside the image snippets.
             HelpScreenTemplate = HelpScreenTemplate.Replace("#IMAGE#", helperImage);
-            return HelpScreenTemplate.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", strBaseDirectory);
+            return HelpScreenTemplate.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, strBaseDirectory);
         }
 
         public static string ViewtourTemplateToString()
@@ -174,7 +174,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             //replace the icon address to local address.
             string basepath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets\\");
             string cb = "cb.png";
-            string bbcc = "cbcc.gif";
+            string cbcc = "cbcc.gif";
             string nzcitator = "nzcitator.gif";
             string cautionary = "cautionary.png";
             string citation = "citation.png";
@@ -185,7 +185,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             // This is a plain text replace, so every occurrence of a file name gets the prefix.
             // Call it once per html, because a second pass would prefix the paths again.
             html = html.Replace(cb, basepath + cb);
-            html = html.Replace(bbcc, basepath + bbcc);
+            html = html.Replace(cbcc, basepath + cbcc);
             html = html.Replace(nzcitator, basepath + nzcitator);
 
             html = html.Replace(cautionary, basepath + cautionary);
@@ -195,9 +195,9 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             html = html.Replace(positive, basepath + positive);
             html = html.Replace(leg1, basepath + leg1);
             // PBO books show pages with no gap between them, and all other books get a 10px gap.
-            int marginbonttom = IsPBO ? 0 : 10;
+            int marginBottom = IsPBO ? 0 : 10;
             // The wrapper id joins the prefix and the number, so tocId 42 gives id "tocId42".
-            html = string.Format("<div id='tocId{0}' class='layouttoc' style=' margin-bottom:{1}px;' >", tocId, marginbonttom) + html + "</div>";
+            html = string.Format("<div id='tocId{0}' class='layouttoc' style=' margin-bottom:{1}px;' >", tocId, marginBottom) + html + "</div>";
             return html;
         }
 
@@ -250,7 +250,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             CountryCode = countryCode;
             IsPBO = isPBO;
             // A book counts as HV when dpis is longer than 8 characters. A null dpis throws.
-            IsHV = dpis.Length > 8 ? true : false ;
+            IsHV = dpis.Length > 8;
             IsCT = isCT;
         }
 

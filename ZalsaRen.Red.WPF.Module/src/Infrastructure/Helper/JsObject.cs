@@ -17,11 +17,11 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
 
         public Action<JsData> CallBack;
 
-        public void Notify(string obj)
+        public void Notify(string json)
         {
             // Expects JSON with type and value1 to value3. Invalid JSON throws to the script
             // caller, and the text "null" passes a null JsData to the callback.
-            JsData jsData = JsonConvert.DeserializeObject<JsData>(obj);
+            JsData jsData = JsonConvert.DeserializeObject<JsData>(json);
             if (CallBack != null)
                 CallBack(jsData);
         }

@@ -21,9 +21,9 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             {
                 using var md5CryptoService = new MD5CryptoServiceProvider();
                 // Base64 text is plain ASCII, so the hash does not depend on the system code page.
-                var md5_text = md5CryptoService.ComputeHash(Encoding.Default.GetBytes(base64));
-                var md5_hash = BitConverter.ToString(md5_text).Replace("-", "");
-                var basePath = Path.Combine(DirectoryService.GetAppExternalRootPath(), "LocalData");
+                var hashBytes = md5CryptoService.ComputeHash(Encoding.Default.GetBytes(base64));
+                var md5_hash = BitConverter.ToString(hashBytes).Replace("-", "");
+                var basePath = Path.Combine(DirectoryService.GetAppExternalRootPath(), ConstantString.LocalDataFolder);
                 if (!Directory.Exists(basePath))
                 {
                     Directory.CreateDirectory(basePath);

@@ -30,7 +30,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
         {
             // Annotation CSS rules collect here and fill #ANNOTATION_CSS#. It stays empty when
             // both highlights and notes are shown.
-            string local = string.Empty;
+            string annotationCss = string.Empty;
 
             // Keyword spans lose their inline text and background colours but keep font-style. The
             // match is exact, so any other attribute spelling is left untouched.
@@ -40,7 +40,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             {
                 // When highlights are excluded, tag panels are hidden and mark and highlight
                 // backgrounds are set back to inherited values.
-                local += ".tagPanel_lnred {display: none;} mark{background-color:inherit;color:inherit;} .highlight_lnred{background-color:inherit;}";
+                annotationCss += ".tagPanel_lnred {display: none;} mark{background-color:inherit;color:inherit;} .highlight_lnred{background-color:inherit;}";
 
                 // Renaming both attributes makes the renderer ignore them. Neither the highlight
                 // class CSS nor the inline background then applies.
@@ -50,14 +50,14 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             if (!isShowNote)
             {
                 // !important lets this rule override other display rules on note elements.
-                local += ".note_lnred {display: none !important;} .printannotation{display: none;}";
+                annotationCss += ".note_lnred {display: none !important;} .printannotation{display: none;}";
             }
 
             string result = HtmlTools.PrintTemplateToString();
             // The setting is used as an index into FONTSIZE_LIST, not as a size. A value outside
             // the list throws.
-            int customFontSize = (int)AppServiceBase<SettingsUtil>.Instance.GetFontSize();
-            FontMenuItem customFontModel = HtmlTools.FONTSIZE_LIST[customFontSize];
+            int fontSizeIndex = AppServiceBase<SettingsUtil>.Instance.GetFontSize();
+            FontMenuItem customFontModel = HtmlTools.FONTSIZE_LIST[fontSizeIndex];
 
             var customFontsize = customFontModel.Size;
             // double.ToString uses the current culture. For example, 12.5 may be written as "12,5"
@@ -70,13 +70,13 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             result = result.Replace("#LOCAL_CSS#", await HtmlTools.GetLocalCss());
             result = result.Replace("#COUNTRY_CSS#", HtmlTools.GetCountryCss());
             result = result.Replace("#OSPREY_CSS#", HtmlTools.GetOspreyCss());
-            result = result.Replace("#ANNOTATION_CSS#", local);
+            result = result.Replace("#ANNOTATION_CSS#", annotationCss);
             result = result.Replace("#BODY#", htmlContent);
             result = result.Replace("#ANNOTATION_NOTE#", notesHtml);
             string localDir = System.AppDomain.CurrentDomain.BaseDirectory;
             // This is done last so the base-directory marker is also resolved inside the inserted
             // body and notes.
-            result = result.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", localDir);
+            result = result.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, localDir);
             return result;
         }
 
@@ -154,7 +154,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             result = result.Replace("#BODY#", contentString);
             string localDir = System.AppDomain.CurrentDomain.BaseDirectory;
             // Resolves the note icon's base-directory marker in every item.
-            result = result.Replace("<!--#ZalsaRen.Red.WPF.BaseDirectory#-->", localDir);
+            result = result.Replace(ConstantString.BASE_DIRECTORY_PLACEHOLDER, localDir);
 
             return result;
         }
@@ -199,19 +199,19 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
         /// is ignored. Shorter input throws ArgumentOutOfRangeException; non-hex input throws
         /// FormatException.
         /// </summary>
-        private static string convertHexToRgba(string rgba)
+        private static string convertHexToRgba(string hexColor)
         {
             var opacity = "0.7";
 
             // These two colours get a lower opacity than the 0.7 default.
-            if (rgba == "#4c009a")
+            if (hexColor == "#4c009a")
                 opacity = "0.6";
-            if (rgba == "#363636")
+            if (hexColor == "#363636")
                 opacity = "0.5";
 
-            var r = int.Parse(rgba.Substring(1, 2), System.Globalization.NumberStyles.HexNumber);
-            var g = int.Parse(rgba.Substring(3, 2), System.Globalization.NumberStyles.HexNumber);
-            var b = int.Parse(rgba.Substring(5, 2), System.Globalization.NumberStyles.HexNumber);
+            var r = int.Parse(hexColor.Substring(1, 2), System.Globalization.NumberStyles.HexNumber);
+            var g = int.Parse(hexColor.Substring(3, 2), System.Globalization.NumberStyles.HexNumber);
+            var b = int.Parse(hexColor.Substring(5, 2), System.Globalization.NumberStyles.HexNumber);
 
             // Example: "#FFFF00" gives "rgba(255,255,0,0.7)". The opacity is a fixed string, so
             // culture does not affect it.
@@ -311,7 +311,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
             // IndexOutOfRangeException, and a non-numeric offset throws FormatException.
             var orderList = intersectIds.Split('|').ToList();
             // An empty offset counts as 0.
-            var ie = from intersectId in orderList
+            var entries = from intersectId in orderList
                      let id = intersectId.Split(',')[0]
                      let offset = string.IsNullOrEmpty(intersectId.Split(',')[1]) ? 0 : Convert.ToInt32(intersectId.Split(',')[1])
                      select new
@@ -322,8 +322,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Helper
 
             // OrderBy is stable, so equal offsets keep their input order. Example: "a,30|b,|c,10"
             // gives ["b","c","a"].
-            var pairArray = ie.OrderBy(ip => ip.Offset).Select(l => l.Id).ToList();
-            return pairArray;
+            return entries.OrderBy(entry => entry.Offset).Select(entry => entry.Id).ToList();
         }
 
         /// <summary>

@@ -81,7 +81,7 @@ namespace ZalsaRen.Red.WPF.Module.Infrastructure.Notification
                 {
                     // Disabling the box stops repeated clicks while the handler is awaited.
                     messageBoxRed.IsEnabled = false;
-                    if (oKHandle != null && res == true)
+                    if (oKHandle != null && res)
                     {
                         await oKHandle();
                     }
