@@ -48,8 +48,8 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             BookId = bookId;
             this.Loaded += (s, arg) =>
             {
-                ViewSourceBtn.Visibility = System.Windows.Visibility.Collapsed;
-                DictionaryBtn.Visibility = (DictionaryUtil.IsDictionaryDownloaded(BookId) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
+                ViewSourceBtn.Visibility = Visibility.Collapsed;
+                DictionaryBtn.Visibility = (DictionaryUtil.IsDictionaryDownloaded(BookId) ? Visibility.Visible : Visibility.Collapsed);
                          
                 
             };
@@ -134,11 +134,11 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             // Only one panel is shown: new selection, highlight or note. IsEditAnnotation is never
             // reset here, so a control used once for editing stays in edit mode for later calls to
             // Show.
-            if (IsEditAnnotation == false)
+            if (!IsEditAnnotation)
             {
                 this.NewAnnotationMenuPanel.Visibility = Visibility.Visible;
-                this.HighlightMenuPanel.Visibility = System.Windows.Visibility.Collapsed;
-                this.NoteMenuPanel.Visibility = System.Windows.Visibility.Collapsed;
+                this.HighlightMenuPanel.Visibility = Visibility.Collapsed;
+                this.NoteMenuPanel.Visibility = Visibility.Collapsed;
                 this.NoteMenuPanel.IsEnabled = false;
             }
             else
@@ -146,15 +146,15 @@ namespace ZalsaRen.Red.WPF.Module.Controls
                 if (EditObject.Type == AnnotationType.Highlight)
                 {
                     this.NewAnnotationMenuPanel.Visibility = Visibility.Collapsed;
-                    this.HighlightMenuPanel.Visibility = System.Windows.Visibility.Visible;
-                    this.NoteMenuPanel.Visibility = System.Windows.Visibility.Collapsed;
+                    this.HighlightMenuPanel.Visibility = Visibility.Visible;
+                    this.NoteMenuPanel.Visibility = Visibility.Collapsed;
                     this.NoteMenuPanel.IsEnabled = false;
                 }
                 else if (EditObject.Type == AnnotationType.Note)
                 {
                     this.NewAnnotationMenuPanel.Visibility = Visibility.Collapsed;
-                    this.HighlightMenuPanel.Visibility = System.Windows.Visibility.Collapsed;
-                    this.NoteMenuPanel.Visibility = System.Windows.Visibility.Visible;
+                    this.HighlightMenuPanel.Visibility = Visibility.Collapsed;
+                    this.NoteMenuPanel.Visibility = Visibility.Visible;
                 }
 
             }
@@ -175,10 +175,10 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             // false.
             popup.StaysOpen = true;
             HighlightPopup.StaysOpen = true;
-            AnnotationViewModel createAnViewModel = this.DataContext as AnnotationViewModel;
+            AnnotationViewModel viewModel = this.DataContext as AnnotationViewModel;
             if (IsEditAnnotation && EditObject != null)
             {
-                if (ServiceFactory.GetService<INotificationService>().Confirm("Delete " + createAnViewModel.AnnotationTitle + "? ", string.Empty))
+                if (ServiceFactory.GetService<INotificationService>().Confirm("Delete " + viewModel.AnnotationTitle + "? ", string.Empty))
                 {
                     // This flag must be set before the popups close. HighlightPopup_Closed reads
                     // it and then skips saving the annotation that is being deleted.
@@ -205,7 +205,7 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             }
             else
             {
-                if (ServiceFactory.GetService<INotificationService>().Confirm("Delete " + createAnViewModel.AnnotationTitle + "? ", string.Empty))
+                if (ServiceFactory.GetService<INotificationService>().Confirm("Delete " + viewModel.AnnotationTitle + "? ", string.Empty))
                 {
                     // The selection has no stored annotation yet, so the host is not told. This
                     // flag must be set before the popups close: it stops the close handler from
@@ -232,19 +232,19 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             {
                 this.AnnotationDialog(EditObject.Type);
             }
-            var createAnViewModel = this.DataContext as AnnotationViewModel;
-            createAnViewModel.RestoreEditDialog(EditObject);
+            var viewModel = this.DataContext as AnnotationViewModel;
+            viewModel.RestoreEditDialog(EditObject);
         }
-        private void AnnotationDialog(AnnotationType annotationStatue)
+        private void AnnotationDialog(AnnotationType annotationType)
         {
             // The menu is made almost transparent instead of hidden, presumably so it stays in the
             // tree while HighlightPopup shows over it.
             this.ContextMenuDialog.Opacity = COLLAPSE;
             this.FlyoutAttached.Visibility = Visibility.Hidden;
             this.HighlightPopup.IsOpen = true;
-            var eModel = this.DataContext as AnnotationViewModel;
-            eModel.Switch(annotationStatue);
-            if (annotationStatue == AnnotationType.Note)
+            var viewModel = this.DataContext as AnnotationViewModel;
+            viewModel.Switch(annotationType);
+            if (annotationType == AnnotationType.Note)
             {
                 // Focus is set at Background priority. At that point the popup that was just
                 // opened has been laid out and NoteTextBox can accept keyboard focus.
@@ -265,8 +265,8 @@ namespace ZalsaRen.Red.WPF.Module.Controls
             // Closed handler saves a new selection, and the reopened popup would save it again.
             popup.StaysOpen = true;
             HighlightPopup.StaysOpen = true;
-            var createAnViewModel = this.DataContext as AnnotationViewModel;
-            createAnViewModel.DeleteTag(tagGuid);
+            var viewModel = this.DataContext as AnnotationViewModel;
+            viewModel.DeleteTag(tagGuid);
             popup.StaysOpen = false;
             HighlightPopup.StaysOpen = false;
             // The popup is reopened after the delete in case the change to the view model closed
@@ -277,8 +277,8 @@ namespace ZalsaRen.Red.WPF.Module.Controls
         {
             Button btn = sender as Button;
             Guid id = (Guid)btn.Tag;
-            var createAnViewModel = this.DataContext as AnnotationViewModel;
-            createAnViewModel.EditTagDialogOpen(id);
+            var viewModel = this.DataContext as AnnotationViewModel;
+            viewModel.EditTagDialogOpen(id);
 
         }
         private bool IsCancelHighlight = false;
@@ -292,21 +292,21 @@ namespace ZalsaRen.Red.WPF.Module.Controls
                 // no annotation is sent back after it was discarded.
                 AnnotationViewModel viewModel = this.DataContext as AnnotationViewModel;
                 //创建批注 取消批注 编辑批注
-                var idList = viewModel.TagCollections.Where(t => t.IsCheck).Select(t => t.Tag.TagId).ToList<Guid>();
+                var idList = viewModel.TagCollections.Where(t => t.IsCheck).Select(t => t.Tag.TagId).ToList();
                 if (!IsDeleteAnnotation)
                 {
-                    var annotationStatue = viewModel.GetAnnotationType();
+                    var annotationType = viewModel.GetAnnotationType();
                     var json = new AnnotationJson
                     {
                         ID = IsEditAnnotation ? EditObject.AnnotationCode.ToString() : Guid.NewGuid().ToString(),
-                        IsNote = annotationStatue == AnnotationType.Note ? true : false,
+                        IsNote = annotationType == AnnotationType.Note,
                         TagColors = viewModel.TagCollections.Where(t => t.IsCheck).Select(t => t.Tag.Color).ToList(),
                         TocId = IsEditAnnotation ? EditObject.TocId : 0
                     };
                     // The tags, note text and type are saved under json.ID before the host is
                     // told. The host can then look up the attached data under the same ID it
                     // receives.
-                    AnnotationTools.SaveAttachedData(json.ID, idList, viewModel.NoteInput, annotationStatue);
+                    AnnotationTools.SaveAttachedData(json.ID, idList, viewModel.NoteInput, annotationType);
                     if (IsEditAnnotation)
                     {
                         // IsModifyHighlight holds the isShowMenu value given to
@@ -390,7 +390,7 @@ namespace ZalsaRen.Red.WPF.Module.Controls
         private void ImageMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             AnnotationViewModel viewModel = this.DataContext as AnnotationViewModel;
-            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            Image image = sender as Image;
             Guid tagId = (Guid)image.Tag;
             // SingleOrDefault throws if two tags share an id. If none matches, IndexOf returns -1,
             // which passes the index != 0 test and then fails at index - 1. This handler moves the
@@ -410,7 +410,7 @@ namespace ZalsaRen.Red.WPF.Module.Controls
         private void ImageMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AnnotationViewModel viewModel = this.DataContext as AnnotationViewModel;
-            System.Windows.Controls.Image image = sender as System.Windows.Controls.Image;
+            Image image = sender as Image;
             Guid tagId = (Guid)image.Tag;
             TagItem item = viewModel.TagCollections.Where(x => x.Tag.TagId == tagId).SingleOrDefault();
             int index = viewModel.TagCollections.IndexOf(item);

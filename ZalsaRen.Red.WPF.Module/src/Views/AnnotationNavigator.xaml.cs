@@ -51,11 +51,11 @@ namespace ZalsaRen.Red.WPF.Module.Views
         public AnnotationNavigator()
         {
             InitializeComponent();
-            this.Loaded += ContentPageLoaded;
+            this.Loaded += AnnotationNavigator_Loaded;
             AnnotationMenuListView.ItemsSource = MenuList;
         }
 
-        private void ContentPageLoaded(object sender, RoutedEventArgs e)
+        private void AnnotationNavigator_Loaded(object sender, RoutedEventArgs e)
         {
             // The menu is selected on Loaded rather than in the constructor, so the selection
             // handler runs once the DataContext is in place.
@@ -76,7 +76,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
                 var viewModel = DataContext as ContentPageViewModel;
                 if (annotation != null && viewModel != null)
                 {
-                    viewModel.GotoAnnotation(annotation, Infrastructure.Model.NavigationType.Annotation);
+                    viewModel.GotoAnnotation(annotation, NavigationType.Annotation);
                 }
             }
         }
@@ -86,7 +86,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             var checkbox = sender as CheckBox;
             // A three-state box can cycle to null on a user click; null is turned into false so
             // the value passed to CheckAllTags is always a plain bool.
-            checkbox.IsChecked = (!(checkbox.IsChecked.HasValue) ? (bool?)false : checkbox.IsChecked);
+            checkbox.IsChecked = (!checkbox.IsChecked.HasValue ? false : checkbox.IsChecked);
             var viewModel = this.DataContext as ContentPageViewModel;
             viewModel.CheckAllTags(checkbox.IsChecked.Value);
         }
@@ -172,7 +172,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             var viewModel = DataContext as ContentPageViewModel;
             if (annotation != null && viewModel != null)
             {
-                viewModel.GotoAnnotation(annotation, Infrastructure.Model.NavigationType.AddNote);
+                viewModel.GotoAnnotation(annotation, NavigationType.AddNote);
             }
             e.Handled = true;
         }
@@ -195,11 +195,11 @@ namespace ZalsaRen.Red.WPF.Module.Views
                 switch (itemMenu.Name)
                 {
                     case "All":
-                        viewModel.AnnotationType = Common.BusinessModel.AnnotationType.All; break;
+                        viewModel.AnnotationType = AnnotationType.All; break;
                     case "Notes":
-                        viewModel.AnnotationType = Common.BusinessModel.AnnotationType.Note; break;
+                        viewModel.AnnotationType = AnnotationType.Note; break;
                     case "Highlights":
-                        viewModel.AnnotationType = Common.BusinessModel.AnnotationType.Highlight;
+                        viewModel.AnnotationType = AnnotationType.Highlight;
                         break;
                 }
             }
@@ -219,7 +219,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             var viewModel = DataContext as ContentPageViewModel;
             if (annotation != null && viewModel != null)
             {
-                viewModel.GotoAnnotation(annotation, Infrastructure.Model.NavigationType.AddTag);
+                viewModel.GotoAnnotation(annotation, NavigationType.AddTag);
             }
             e.Handled = true;
         }

@@ -16,7 +16,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Windows=System.Windows;
 namespace ZalsaRen.Red.WPF.Module.Views
 {
     public partial class AnnotationsPage : UserControl
@@ -125,7 +124,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             ContentContextMenu contextMenu = new ContentContextMenu(annotation.BookId);
             // This is the only place IsAnnotationPopupOpen goes back to false, which re-enables
             // navigation on selection.
-            contextMenu.EditAnnotationPopupCloseAlarm += new ContentContextMenu.EditAnnotationPopupCloseHandler(() => { IsAnnotationPopupOpen = false; });
+            contextMenu.EditAnnotationPopupCloseAlarm += () => { IsAnnotationPopupOpen = false; };
             AnnotationViewModel viewModel = new AnnotationViewModel();
 
             contextMenu.DataContext = viewModel;
@@ -144,16 +143,16 @@ namespace ZalsaRen.Red.WPF.Module.Views
             AnnotationsPageViewModel model = this.DataContext as AnnotationsPageViewModel;
             switch (s)
             {
-                case (ContextMenuStatue.EditAnnotation):
+                case ContextMenuStatue.EditAnnotation:
                     // Edited data comes from AnnotationTools rather than from annotationJson,
                     // which is used only for deletion.
                     model.UpdateAnnotation(AnnotationTools.GetAnnotationData());
                     break;
-                case (ContextMenuStatue.DeleteAnnotation):
+                case ContextMenuStatue.DeleteAnnotation:
                     // Guid.Parse throws FormatException if the ID is not a valid GUID string.
                     model.DeleteAnnotation(Guid.Parse(annotationJson.ID),annotationJson.BookId);
                     break;
-                case (ContextMenuStatue.ModifyHilight):
+                case ContextMenuStatue.ModifyHilight:
                     break;
                 default:
                     break;
@@ -435,15 +434,15 @@ namespace ZalsaRen.Red.WPF.Module.Views
         private async void PrintContent(object sender, RoutedEventArgs e)
         {
             string annotationContent = GetAnnotationHtmlString();
-            string DocImgRoot = Path.Combine(ZalsaRen.Red.Common.HelpClass.GlobalAccess.DirectoryService.GetAppRootPath(), "LocalData");
+            string localDataFolder = Path.Combine(ZalsaRen.Red.Common.HelpClass.GlobalAccess.DirectoryService.GetAppRootPath(), ConstantString.LocalDataFolder);
             // The folder is created first so that SaveAsPdf has somewhere to write the file.
-            if (!Directory.Exists(DocImgRoot))
+            if (!Directory.Exists(localDataFolder))
             {
-                Directory.CreateDirectory(DocImgRoot);
+                Directory.CreateDirectory(localDataFolder);
             }
             // Every print writes to the same file name under LocalData, replacing the previous
             // print file.
-            string pdfFilePath = Path.Combine(DocImgRoot, "RedTempleForPrint.pdf");
+            string pdfFilePath = Path.Combine(localDataFolder, ConstantString.TemplePDFFileName);
             // The invariant culture keeps the month abbreviation in English whatever the system
             // culture is.
             await SharingTools.SaveAsPdf(annotationContent, string.Empty, pdfFilePath, DateTime.Now.ToString("dd MMM yyyy", System.Globalization.DateTimeFormatInfo.InvariantInfo));

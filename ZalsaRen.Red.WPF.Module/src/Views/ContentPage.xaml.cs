@@ -233,9 +233,9 @@ namespace ZalsaRen.Red.WPF.Module.Views
         private async void PrintSelection(object sender, RoutedEventArgs e)
         {
             string content = await GetShareHtml();
-            string docImgRoot = Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), ConstantString.LocalDataFolder);
-            Directory.CreateDirectory(docImgRoot);
-            string pdfFilePath = Path.Combine(docImgRoot, ConstantString.TemplePDFFileName);
+            string localDataFolder = Path.Combine(GlobalAccess.DirectoryService.GetAppRootPath(), ConstantString.LocalDataFolder);
+            Directory.CreateDirectory(localDataFolder);
+            string pdfFilePath = Path.Combine(localDataFolder, ConstantString.TemplePDFFileName);
             await SharingTools.SaveAsPdf(content, ViewModel.Publication.Title, pdfFilePath, ViewModel.Publication.CurrencyDate);
             PDFPrintWindow printWindow = new PDFPrintWindow(pdfFilePath);
             printWindow.Owner = Application.Current.MainWindow;

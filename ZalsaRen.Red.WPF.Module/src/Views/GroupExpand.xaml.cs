@@ -31,8 +31,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
         /// </summary>
         private void GroupExpand_Closed(object sender, EventArgs e)
         {
-            var viewModle = MainViewModel.Instance.PublicationsPageViewModelInstance;
-            viewModle.IsGroupExpand = false;
+            var viewModel = MainViewModel.Instance.PublicationsPageViewModelInstance;
+            viewModel.IsGroupExpand = false;
         }
         /// <summary>
         /// Turns wheel movement into horizontal scrolling. The event is always marked handled, so
@@ -40,17 +40,17 @@ namespace ZalsaRen.Red.WPF.Module.Views
         /// </summary>
         private void HorizontalList_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
-            var onSenderContent = sender as ScrollViewer;
+            var scrollViewer = sender as ScrollViewer;
 
-            if (onSenderContent != null)
+            if (scrollViewer != null)
             {
                 if (e.Delta > 0)
                 {
-                    onSenderContent.LineLeft();
+                    scrollViewer.LineLeft();
                 }
                 else
                 {
-                    onSenderContent.LineRight();
+                    scrollViewer.LineRight();
                 }
             }
             e.Handled = true;
@@ -69,8 +69,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
                         // Close must come first because the Closed handler sets the flag to false;
                         // it is set to true afterwards, before navigating.
                         Close();
-                        var viewModle = MainViewModel.Instance.PublicationsPageViewModelInstance;
-                        viewModle.IsGroupExpand = true;
+                        var viewModel = MainViewModel.Instance.PublicationsPageViewModelInstance;
+                        viewModel.IsGroupExpand = true;
                         NavigationParameters parameters = new NavigationParameters();
                         parameters.Add("publicationviewModel", item);
 
@@ -105,8 +105,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
             {
                 item.ShowInfo(null);
             }
-            var viewModle = MainViewModel.Instance.PublicationsPageViewModelInstance;
-            viewModle.IsGroupExpand = true;
+            var viewModel = MainViewModel.Instance.PublicationsPageViewModelInstance;
+            viewModel.IsGroupExpand = true;
         }
     }
 }

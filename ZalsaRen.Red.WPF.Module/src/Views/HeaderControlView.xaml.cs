@@ -45,22 +45,22 @@ namespace ZalsaRen.Red.WPF.Module.Views
         {
             viewtourWindow = new Window();
             viewtourWindow.Title = "Viewtour";
-            ViewtourDialog viewtourview = new ViewtourDialog();
+            ViewtourDialog viewtourDialog = new ViewtourDialog();
             // The tour's own Closed event closes the host window, which ends the blocking
             // ShowDialog call.
-            viewtourview.Closed += () =>
+            viewtourDialog.Closed += () =>
             {
                 CloseViewTourWindow();
             };
-            double height = Application.Current.MainWindow.ActualWidth;
-            double width = Application.Current.MainWindow.ActualHeight;
-            viewtourWindow.Content = viewtourview.CreateDialog(width, height);
+            double mainWindowWidth = Application.Current.MainWindow.ActualWidth;
+            double mainWindowHeight = Application.Current.MainWindow.ActualHeight;
+            viewtourWindow.Content = viewtourDialog.CreateDialog(mainWindowHeight, mainWindowWidth);
             viewtourWindow.WindowState = WindowState.Maximized;
             viewtourWindow.ResizeMode = ResizeMode.NoResize;
-            viewtourWindow.MinHeight = width + 30;
-            viewtourWindow.MinWidth = height;
+            viewtourWindow.MinHeight = mainWindowHeight + 30;
+            viewtourWindow.MinWidth = mainWindowWidth;
             viewtourWindow.ShowInTaskbar = false;
-            var uri = new System.Uri("pack://application:,,,/Assets/ZalsaRen_Logo.ico", UriKind.RelativeOrAbsolute);
+            var uri = new Uri("pack://application:,,,/Assets/ZalsaRen_Logo.ico", UriKind.RelativeOrAbsolute);
             viewtourWindow.Icon = System.Windows.Media.Imaging.BitmapFrame.Create(uri);
             viewtourWindow.ShowDialog();
         }

@@ -47,8 +47,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
             {
                 return;
             }
-            var histroyItem = e.AddedItems[0] as RecentHistoryItem;
-            if (histroyItem == null)
+            var historyItem = e.AddedItems[0] as RecentHistoryItem;
+            if (historyItem == null)
             {
                 return;
             }
@@ -56,7 +56,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             // leaves it open.
             if (HistoryItemClick != null)
             {
-                HistoryItemClick(histroyItem);
+                HistoryItemClick(historyItem);
                 popup.IsOpen = false;
             }
         }

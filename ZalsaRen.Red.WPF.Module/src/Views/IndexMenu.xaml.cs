@@ -32,10 +32,10 @@ namespace ZalsaRen.Red.WPF.Module.Views
         private void IndexMenu_Loaded(object sender, RoutedEventArgs e)
         {
             IEventAggregator eventAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>();
-            eventAggregator.GetEvent<IndexChangedEvent>().Subscribe(model_ScrollToCurrentIndexEvent);
+            eventAggregator.GetEvent<IndexChangedEvent>().Subscribe(ScrollToIndexItem);
         }
 
-        private void model_ScrollToCurrentIndexEvent(IndexMenuItem indexItem)
+        private void ScrollToIndexItem(IndexMenuItem indexItem)
         {
             if (indexItem != null)
             {

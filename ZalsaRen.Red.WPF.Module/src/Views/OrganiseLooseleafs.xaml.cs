@@ -32,7 +32,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
         /// the dialog.
         /// </summary>
         private static int SelectedIndexForSort = 0;
-        private bool closeStoryBoard;
+        private bool closeAnimationDone;
         private bool saved;
         private bool sorted;
         /// <summary>
@@ -107,27 +107,27 @@ namespace ZalsaRen.Red.WPF.Module.Views
         private void OrganizeLooseLeafList(int sourceIndex, string typeOfAction)
         {
             sorted = true;
-            var publicationsOriginalList = new List<PublicationViewModel>();
+            var reordered = new List<PublicationViewModel>();
             foreach (var publication in MainViewModel.Instance.PublicationsPageViewModelInstance.Publications)
             {
-                publicationsOriginalList.Add(publication);
+                reordered.Add(publication);
             }
             switch (typeOfAction)
             {
                 case "UP":
-                    var selectedItemObject = publicationsOriginalList[sourceIndex];
-                    var upperObject = publicationsOriginalList[sourceIndex - 1];
-                    publicationsOriginalList[sourceIndex - 1] = selectedItemObject;
-                    publicationsOriginalList[sourceIndex] = upperObject;
-                    MainViewModel.Instance.PublicationsPageViewModelInstance.ResetPublications(publicationsOriginalList);
+                    var selectedItemObject = reordered[sourceIndex];
+                    var upperObject = reordered[sourceIndex - 1];
+                    reordered[sourceIndex - 1] = selectedItemObject;
+                    reordered[sourceIndex] = upperObject;
+                    MainViewModel.Instance.PublicationsPageViewModelInstance.ResetPublications(reordered);
                     lstOrganiseLooseLeafs.SelectedIndex = sourceIndex - 1;
                     break;
                 default:
-                    selectedItemObject = publicationsOriginalList[sourceIndex];
-                    var lowerObject = publicationsOriginalList[sourceIndex + 1];
-                    publicationsOriginalList[sourceIndex + 1] = selectedItemObject;
-                    publicationsOriginalList[sourceIndex] = lowerObject;
-                    MainViewModel.Instance.PublicationsPageViewModelInstance.ResetPublications(publicationsOriginalList);
+                    selectedItemObject = reordered[sourceIndex];
+                    var lowerObject = reordered[sourceIndex + 1];
+                    reordered[sourceIndex + 1] = selectedItemObject;
+                    reordered[sourceIndex] = lowerObject;
+                    MainViewModel.Instance.PublicationsPageViewModelInstance.ResetPublications(reordered);
                     lstOrganiseLooseLeafs.SelectedIndex = sourceIndex + 1;
                     break;
             }
@@ -140,15 +140,15 @@ namespace ZalsaRen.Red.WPF.Module.Views
 
         private void closeStoryBoard_Completed(object sender, EventArgs e)
         {
-            closeStoryBoard = true;
+            closeAnimationDone = true;
             this.Close();
         }
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             // The first close is cancelled so CloseAnimation can play; its Completed handler sets
-            // closeStoryBoard and closes again, which then passes.
-            if (!closeStoryBoard)
+            // closeAnimationDone and closes again, which then passes.
+            if (!closeAnimationDone)
             {
                 Storyboard storyboard = (Storyboard)this.FindResource("CloseAnimation");
                 storyboard.Begin();

@@ -29,8 +29,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
 
         private void ExpandGroup(object sender, RoutedEventArgs e)
         {
-            Button g = sender as Button;
-            PublicationViewModel publication = g.DataContext as PublicationViewModel;
+            Button button = sender as Button;
+            PublicationViewModel publication = button.DataContext as PublicationViewModel;
             PublicationManagementViewModel publicationManagementVM = this.DataContext as PublicationManagementViewModel;
             // A group opens only if it is grouped and no group is already open. Plain titles
             // ignore the click.
@@ -60,7 +60,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
                 {
                     if (item.IsTitleSelected)
                     {
-                        (item).IsTitleSelected = false;
+                        item.IsTitleSelected = false;
                     }
                 }
                 if (publicationManagementVM.SelectedPublicationsInGroup != null)
@@ -69,12 +69,12 @@ namespace ZalsaRen.Red.WPF.Module.Views
                     {
                         if (item.IsTitleSelected)
                         {
-                            (item).IsTitleSelected = false;
+                            item.IsTitleSelected = false;
                         }
                     }
                 }
 
-                (publication).IsTitleSelected = true;
+                publication.IsTitleSelected = true;
             }
         }
 
@@ -159,58 +159,56 @@ namespace ZalsaRen.Red.WPF.Module.Views
         private void OrganizeLooseLeafList(int sourceIndex, string typeOfAction, System.Collections.ObjectModel.ObservableCollection<PublicationViewModel> publicationSource)
         {
             PublicationManagementViewModel publicationManagementVM = this.DataContext as PublicationManagementViewModel;
-            List<PublicationViewModel> PublicationViewModelMByOrderTemp = new List<PublicationViewModel>();
+            List<PublicationViewModel> reordered = new List<PublicationViewModel>();
             foreach (var item in publicationSource)
             {
-                PublicationViewModelMByOrderTemp.Add(item);
+                reordered.Add(item);
             }
-            PublicationViewModel tempOtemp;
-            PublicationViewModel tempOtempMinus1;
+            PublicationViewModel movedItem;
+            PublicationViewModel neighbour;
             if (typeOfAction == "UP")
             {
-                tempOtemp = PublicationViewModelMByOrderTemp[sourceIndex];
-                tempOtempMinus1 = PublicationViewModelMByOrderTemp[(sourceIndex - 1)];
+                movedItem = reordered[sourceIndex];
+                neighbour = reordered[(sourceIndex - 1)];
 
-                PublicationViewModelMByOrderTemp[(sourceIndex - 1)] = tempOtemp;
-                PublicationViewModelMByOrderTemp[sourceIndex] = tempOtempMinus1;
+                reordered[(sourceIndex - 1)] = movedItem;
+                reordered[sourceIndex] = neighbour;
                 // IsGroupExpand picks which view-model list gets the new order, so it must match
                 // the collection passed in as publicationSource.
                 if (publicationManagementVM.IsGroupExpand)
                 {
-                    publicationManagementVM.SelectedPublicationsInGroup = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(PublicationViewModelMByOrderTemp);
+                    publicationManagementVM.SelectedPublicationsInGroup = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(reordered);
                 }
                 else
                 {
-                    publicationManagementVM.PublicationsCollection = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(PublicationViewModelMByOrderTemp);
+                    publicationManagementVM.PublicationsCollection = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(reordered);
                 }
                 // Reordering is saved under the group ID of the item that moved. Example: in [A,
                 // B, C] with B selected, the result is [B, A, C] and the save uses B's group.
-                publicationManagementVM.ReorderPublications(tempOtemp.Group.GroupID);
+                publicationManagementVM.ReorderPublications(movedItem.Group.GroupID);
             }
             else
             {
-                tempOtemp = PublicationViewModelMByOrderTemp[sourceIndex];
-                tempOtempMinus1 = PublicationViewModelMByOrderTemp[(sourceIndex + 1)];
-                PublicationViewModelMByOrderTemp[(sourceIndex + 1)] = tempOtemp;
-                PublicationViewModelMByOrderTemp[sourceIndex] = tempOtempMinus1;
+                movedItem = reordered[sourceIndex];
+                neighbour = reordered[(sourceIndex + 1)];
+                reordered[(sourceIndex + 1)] = movedItem;
+                reordered[sourceIndex] = neighbour;
                 if (publicationManagementVM.IsGroupExpand)
                 {
-                    publicationManagementVM.SelectedPublicationsInGroup = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(PublicationViewModelMByOrderTemp);
+                    publicationManagementVM.SelectedPublicationsInGroup = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(reordered);
                 }
                 else
                 {
-                    publicationManagementVM.PublicationsCollection = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(PublicationViewModelMByOrderTemp);
+                    publicationManagementVM.PublicationsCollection = new System.Collections.ObjectModel.ObservableCollection<PublicationViewModel>(reordered);
                 }
-                publicationManagementVM.ReorderPublications(tempOtemp.Group.GroupID);
+                publicationManagementVM.ReorderPublications(movedItem.Group.GroupID);
 
             }
         }
         private void CloseExpandGroup_Click(object sender, RoutedEventArgs e)
         {
 
-            PublicationManagementViewModel publicationManagementVM;
-
-            publicationManagementVM = this.DataContext as PublicationManagementViewModel;
+            PublicationManagementViewModel publicationManagementVM = this.DataContext as PublicationManagementViewModel;
             publicationManagementVM.CollapseGroup();
             // Clearing both selections makes the arrows hidden until a row is picked again.
             // Because the selection is empty, the stored index is not updated here.

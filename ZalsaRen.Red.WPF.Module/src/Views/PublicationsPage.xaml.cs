@@ -249,7 +249,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             // Each click creates a new window, and the field holds only the latest one.
             helpTipsWindow = new Window();
             helpTipsWindow.Title = "HelpTips";
-            HelpScreenDialog helpeDialog = new HelpScreenDialog();
+            HelpScreenDialog helpScreenDialog = new HelpScreenDialog();
 
             helpTipsWindow.WindowState = WindowState.Maximized;
             helpTipsWindow.ResizeMode = ResizeMode.NoResize;
@@ -257,7 +257,7 @@ namespace ZalsaRen.Red.WPF.Module.Views
             helpTipsWindow.MinHeight = Application.Current.MainWindow.ActualHeight;
             helpTipsWindow.MinWidth = Application.Current.MainWindow.ActualWidth;
             helpTipsWindow.ShowInTaskbar = false;
-            helpTipsWindow.Content = helpeDialog.CreateDialog(2, Application.Current.MainWindow.ActualWidth,
+            helpTipsWindow.Content = helpScreenDialog.CreateDialog(2, Application.Current.MainWindow.ActualWidth,
                 Application.Current.MainWindow.ActualHeight);
             var uri = new Uri("pack://application:,,,/Assets/ZalsaRen_Logo.ico", UriKind.RelativeOrAbsolute);
             helpTipsWindow.Icon = BitmapFrame.Create(uri);

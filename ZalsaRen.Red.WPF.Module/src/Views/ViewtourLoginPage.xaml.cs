@@ -22,8 +22,8 @@ namespace ZalsaRen.Red.WPF.Module.Views
             Loaded += ViewtourLoginPage_Loaded;
 
 
-            IEventAggregator _eventAggregator = Common.HelpClass.IoCContainer.Instance.ResolveInterface<IEventAggregator>();
-            _eventAggregator.GetEvent<WindowSizeChangeEvent>().Subscribe(ResizeViewTour);
+            IEventAggregator eventAggregator = Common.HelpClass.IoCContainer.Instance.ResolveInterface<IEventAggregator>();
+            eventAggregator.GetEvent<WindowSizeChangeEvent>().Subscribe(ResizeViewTour);
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace ZalsaRen.Red.WPF.Module.Views.Settings
         {
             // AbsoluteUri assumes an absolute URI; the shell hands it to the default browser or
             // mail client outside this window.
-            System.Diagnostics.Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
             // Marking the event handled stops WPF from also navigating inside the window.
             e.Handled = true;
         }
