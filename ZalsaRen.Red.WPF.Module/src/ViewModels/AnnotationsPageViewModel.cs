@@ -302,7 +302,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         #region Method
         private void GoHome()
         {
-            RegionManagerExtensions.RequestNavigate(ServiceFactory.GetService<IRegionManager>(), "MainRegion",
+            ServiceFactory.GetService<IRegionManager>().RequestNavigate("MainRegion",
                 new Uri("MyPublication", UriKind.Relative));
         }
 
@@ -374,14 +374,14 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             // The publication view model may be null when the book is not in the loaded
             // publications list; it is passed through to ContentPage as it is.
-            var tmpPublication = MainViewModel.Instance.PublicationsPageViewModelInstance.Publications.FirstOrDefault(o => o.BookId == item.BookId);
-            var TOCId = PublicationContentUtil.Instance.GetTOCIDByDocId(item.BookId, item.DOCID);
+            var publication = MainViewModel.Instance.PublicationsPageViewModelInstance.Publications.FirstOrDefault(o => o.BookId == item.BookId);
+            var tocId = PublicationContentUtil.Instance.GetTOCIDByDocId(item.BookId, item.DOCID);
             NavigationParameters parameters = new NavigationParameters
             {
-               { "navigationRecord" , new Infrastructure.Model.NavigationRecord { BookId= item.BookId ,TOCId =TOCId, Type= NavigationType.History} },
-               { "publicationviewModel" , tmpPublication}
+               { "navigationRecord" , new Infrastructure.Model.NavigationRecord { BookId= item.BookId ,TOCId = tocId, Type= NavigationType.History} },
+               { "publicationviewModel" , publication}
             };
-            RegionManagerExtensions.RequestNavigate(ServiceFactory.GetService<IRegionManager>(), "MainRegion",
+            ServiceFactory.GetService<IRegionManager>().RequestNavigate("MainRegion",
                 new Uri("ContentPage", UriKind.Relative), parameters);
         }
 
@@ -404,11 +404,11 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         public ThreeStatue GetAllTagStatue()
         {
             var toRtn = ThreeStatue.NotSure;
-            var ll = this.TagCollections.Where(tag => tag.IsCheck == true);
+            var checkedTags = this.TagCollections.Where(tag => tag.IsCheck);
             // The "no tag" option counts as one extra member of the set, so the full set has
             // TagCollections.Count + 1 entries. For example, with 3 tags, 2 checked and no-tag
             // checked, allCnt is 3 out of 4, which gives NotSure.
-            var allCnt = ll.Count() + (this.IsNotagChecked ? 1 : 0);
+            var allCnt = checkedTags.Count() + (this.IsNotagChecked ? 1 : 0);
             if (allCnt == 0) toRtn = ThreeStatue.None;
             else if (allCnt < this.TagCollections.Count + 1) toRtn = ThreeStatue.NotSure;
             else if (allCnt == this.TagCollections.Count + 1) toRtn = ThreeStatue.All;
@@ -505,8 +505,8 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             AnnotationCollections = (annotations == null || annotations.Count == 0) ? null : new ObservableCollection<Annotation>(annotations);
 
             // for NoAnnotationTip 
-            var orignal = AnnotationUtil.Instance.GetAnnotationCount();
-            NoAnnotationTip = orignal == 0 ? Resources.NoAnnotation1 : Resources.NoAnnotation2;
+            var totalAnnotationCount = AnnotationUtil.Instance.GetAnnotationCount();
+            NoAnnotationTip = totalAnnotationCount == 0 ? Resources.NoAnnotation1 : Resources.NoAnnotation2;
 
             IsShareAvailable = AnnotationCollections != null && AnnotationCollections.Count > 0;
         }
@@ -575,10 +575,10 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                         break;
                     case TagEditEnum.Delete:
                         {
-                            var toDelete = TagCollections.ToList().FindIndex(x => x.Tag.TagId == tagItem.Tag.TagId);
-                            if (toDelete > -1)
+                            var toDeleteIdx = TagCollections.ToList().FindIndex(x => x.Tag.TagId == tagItem.Tag.TagId);
+                            if (toDeleteIdx > -1)
                             {
-                                TagCollections.RemoveAt(toDelete);
+                                TagCollections.RemoveAt(toDeleteIdx);
                                 FilterData();
                             }
                         }

@@ -24,7 +24,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
     {
         private const String settingHtmlAppendStyle = "<style> body{overflow:auto; } </style>";
         private const String lNRedHtmlAppendStyle = "<style>ul { margin-left:20px;} body{overflow:auto; } li{ line-height:25px;} </style>";
-        private static readonly object _object = new object();
+        private static readonly object instanceLock = new object();
         private static HeaderViewModel instance;
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         public static HeaderViewModel GetInstance()
         {
             if (instance == null)
-                lock (_object)
+                lock (instanceLock)
                 {
                     // Second null check inside the lock stops two threads that both passed the
                     // first check from each building an instance.
@@ -153,10 +153,10 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             var htmlText = AppServiceBase<SettingsUtil>.Instance.GetZalsaRenRedInfo(lNRedHtmlAppendStyle);
             Version version = Assembly.GetExecutingAssembly().GetName().Version;
-            var v = string.Format("{0}.{1}.{2}", version.Major.ToString(), version.Minor.ToString(), version.Build.ToString());
+            var versionText = string.Format("{0}.{1}.{2}", version.Major.ToString(), version.Minor.ToString(), version.Build.ToString());
             // Fills the sync-time and version placeholders in the HTML and swaps the product name;
             // each Replace changes every match, not just the first.
-            htmlText = htmlText.Replace("<!--#SyncTime#-->", Properties.Resources.LSST + "&nbsp;" + AppServiceBase<SettingsUtil>.Instance.GetLastSyncedTime()).Replace("ZalsaRen Red", "Telbeno Red").Replace("<!--#VersionInformation#-->", v);
+            htmlText = htmlText.Replace(ConstantString.SYNCTIME_PLACEHOLDER, Properties.Resources.LSST + ConstantString.SPACE_CHARACTER + AppServiceBase<SettingsUtil>.Instance.GetLastSyncedTime()).Replace("ZalsaRen Red", "Telbeno Red").Replace(ConstantString.VersionInfo_PLACEHOLDER, versionText);
             var title = Properties.Resources.ABOUT_DIGITALLOOSELEAF;
             ServiceFactory.GetService<IDialogService>().
                 ShowDialogWithParam<SettingCommon, String>(new BaseContext<String>(title, htmlText));
@@ -167,14 +167,14 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 ShowDialog<FAQ>();
         }
 
-        public void DeleteDLFromPopUp(PublicationViewModel dll)
+        public void DeleteDLFromPopUp(PublicationViewModel publication)
         {
             INotificationService notificationService = ServiceFactory.GetService<INotificationService>();
             // The removal runs only if the user confirms; async void lambda, so an exception from
             // RemovePublication is not returned to this method.
             notificationService.Confirm(Properties.Resources.DeletePublicationAlertMsg, async () =>
             {
-                await MainViewModel.Instance.PublicationsPageViewModelInstance.RemovePublication(dll.BookId);
+                await MainViewModel.Instance.PublicationsPageViewModelInstance.RemovePublication(publication.BookId);
             }
             , Properties.Resources.DeletePublicationAlertTitle);
         }

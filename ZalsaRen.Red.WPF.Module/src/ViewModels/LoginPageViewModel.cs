@@ -45,7 +45,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         private bool invalidProxyPassword;
         private string proxyPassword;
         private bool poxyInvalid;
-        private ProxySetting Proxywind;
+        private ProxySetting proxyWindow;
         public LoginPageViewModel(IRegionManager regionManager)
         {
             this.regionManager = regionManager;
@@ -506,16 +506,16 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         #region Proxy
         private void SetProxy()
         {
-            Proxywind = new ProxySetting();
-            Proxywind.Owner = System.Windows.Application.Current.MainWindow;
-            Proxywind.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
+            proxyWindow = new ProxySetting();
+            proxyWindow.Owner = System.Windows.Application.Current.MainWindow;
+            proxyWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
             // The dialog binds straight to this view model, so its fields are the proxy properties
             // below.
-            Proxywind.DataContext = this;
+            proxyWindow.DataContext = this;
             // The stored settings are loaded before ShowDialog, because ShowDialog blocks until
             // the window closes.
             ReadProxyInfo();
-            Proxywind.ShowDialog();
+            proxyWindow.ShowDialog();
         }
 
         private void ReadProxyInfo()
@@ -544,10 +544,10 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             {
                 // The dialog closes only when the host and port checks pass. Otherwise it stays
                 // open with the invalid fields highlighted.
-                if (invalidateProxyParmeters())
+                if (ValidateProxyParameters())
                 {
                     SettingsUtil.Instance.SaveProxy(new ClientProxy(ProxyEable, HostAddress, PortNum.ToString(), ProxyUserName, ProxyPassword));
-                    Proxywind.Close();
+                    proxyWindow.Close();
                 }
             }
             catch (Exception)
@@ -565,7 +565,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         /// Returns true when the parameters are acceptable. Both checks run before returning, so
         /// host and port can be highlighted together.
         /// </summary>
-        private bool invalidateProxyParmeters()
+        private bool ValidateProxyParameters()
         {
             if (string.IsNullOrEmpty(HostAddress))
             {
@@ -587,7 +587,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
         private void CancelProxy()
         {
-            Proxywind.Close();
+            proxyWindow.Close();
         }
         /// <summary>
         /// Any edit to a proxy field clears all four highlights at once.

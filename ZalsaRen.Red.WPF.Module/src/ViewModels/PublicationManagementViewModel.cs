@@ -27,7 +27,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         /// <summary>
         /// The event aggregator
         /// </summary>
-        private IEventAggregator evertAggregator;
+        private IEventAggregator eventAggregator;
 
         /// <summary>
         /// Is Group Mode
@@ -99,7 +99,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             {
                 // The event aggregator is resolved lazily on first use and cached; the
                 // constructor's subscriptions are the first call.
-                return evertAggregator ?? (evertAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>());
+                return eventAggregator ?? (eventAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>());
             }
         }
 
@@ -116,7 +116,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
             set
             {
-                // The new mode is stored before the rebuild below, because PulicationGrouped reads
+                // The new mode is stored before the rebuild below, because PublicationGrouped reads
                 // IsGroupModeOn to choose the layout.
                 SetProperty(ref isGroupModeOn, value);
                 if (value)
@@ -131,10 +131,10 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                     IsGroupExpand = false;
                 }
 
-                // ReorderBySwitchGroupModel is async void and is not awaited; PulicationGrouped
+                // ReorderBySwitchGroupModel is async void and is not awaited; PublicationGrouped
                 // runs at once on whatever Publications holds when it returns.
                 this.ReorderBySwitchGroupModel();
-                this.PulicationGrouped();
+                this.PublicationGrouped();
             }
         }
 
@@ -240,7 +240,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 // Sets the field rather than the property so the saved mode is not written back
                 // and no reorder is triggered on arrival; the view's switch is still notified.
                 SetProperty(ref isGroupModeOn, AppServiceBase<SettingsUtil>.Instance.GetGroupMode(), nameof(IsGroupModeOn));
-                this.PulicationGrouped();
+                this.PublicationGrouped();
             }
         }
 
@@ -260,7 +260,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         private async void ReorderBySwitchGroupModel()
         {
             var groupOffLineEditionList = new List<Publication>(); // Off publication under group
-            List<PublicationViewModel> publications = new List<PublicationViewModel>(); // View model list
+            List<PublicationViewModel> rebuiltPublications = new List<PublicationViewModel>(); // View model list
             List<PublicationGroup> publicationGroup = AppServiceBase<PublicationUtil>.Instance.GetPublicationGroupOffline();
             foreach (var group in publicationGroup)
             {
@@ -284,22 +284,21 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             {
                 foreach (var book in groupOffLineEditionList)
                 {
-                    PublicationViewModel item;
-                    item = this.Publications.Find(b => b.BookId == book.BookId);
+                    PublicationViewModel item = this.Publications.Find(b => b.BookId == book.BookId);
                     item.GroupCover = PublicationsPageViewModel.GroupCoversList.Find(g => g.GroupId == book.Group.GroupID);
                     item.Group = book.Group;
-                    publications.Add(item);
+                    rebuiltPublications.Add(item);
                 }
             }
             else
             {
                 // Otherwise fresh view models are built, and download label and progress are
                 // copied over for titles that are downloading.
-                publications.AddRange(groupOffLineEditionList.Select(x => new PublicationViewModel(x)));
-                foreach (var book in publications)
+                rebuiltPublications.AddRange(groupOffLineEditionList.Select(x => new PublicationViewModel(x)));
+                foreach (var book in rebuiltPublications)
                 {
                     var item = Publications.Find(b => b.BookId == book.BookId);
-                    if (item != null && item.IsDownloading == true)
+                    if (item != null && item.IsDownloading)
                     {
                         book.InitialDownloadStatue(new DownloadStatue() { BookId = book.BookId });
                         book.DownloadingLabel = item.DownloadingLabel;
@@ -310,19 +309,19 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 }
             }
 
-            Publications = publications;
+            Publications = rebuiltPublications;
         }
 
         /// <summary>
         /// Publication display depend on group mode and if the publication has been group.
         /// </summary>
-        private void PulicationGrouped()
+        private void PublicationGrouped()
         {
             var result = this.Publications;
             if (this.IsGroupModeOn)
             {
-                int lastCalIndex = 0;
-                bool isFirstItmeInGroup;
+                int previousGroupId = 0;
+                bool isFirstTitleInGroup;
                 int groupChildrenNo;
                 bool isGrouped;
                 foreach (var book in result)
@@ -330,15 +329,15 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                     // A title opens a new display slot when its group differs from the previous
                     // title's, or when it is ungrouped (0). Example: group ids 0,5,5,0 give slots
                     // at positions 1,2 and 4.
-                    isFirstItmeInGroup = lastCalIndex != book.Group.GroupID || book.Group.GroupID == 0;
-                    lastCalIndex = book.Group.GroupID;
+                    isFirstTitleInGroup = previousGroupId != book.Group.GroupID || book.Group.GroupID == 0;
+                    previousGroupId = book.Group.GroupID;
                     // Counts all titles in this title's group, anywhere in the list; ungrouped
                     // titles always count 0.
                     groupChildrenNo = result.Count(c => c.Group.GroupID == book.Group.GroupID && c.Group.GroupID != 0);
 
                     isGrouped = groupChildrenNo > 1;
 
-                    book.GroupDynamicInfo = new PublicationGroupDynamicInfo(isGrouped, isFirstItmeInGroup, groupChildrenNo.ToString());
+                    book.GroupDynamicInfo = new PublicationGroupDynamicInfo(isGrouped, isFirstTitleInGroup, groupChildrenNo.ToString());
                 }
             }
             else
@@ -433,20 +432,20 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
                 this.Publications = expandedItems;
 
-                int currentGropuID = 0;
+                int currentGroupId = 0;
                 List<PublicationGroupInput> orderList = new List<PublicationGroupInput>();
                 foreach (var book in this.Publications)
                 {
                     // Consecutive titles of one group make a single order entry, and each
                     // ungrouped title gets its own entry. Example: ids 0,5,5 give entries [a],
                     // [b,c].
-                    if (book.Group.GroupID != currentGropuID || book.Group.GroupID == 0)
+                    if (book.Group.GroupID != currentGroupId || book.Group.GroupID == 0)
                     {
                         orderList.Add(new PublicationGroupInput(new List<int>(), book.Group.GroupID));
                     }
 
                     orderList.Last().SortedBookIDs.Add(book.BookId);
-                    currentGropuID = book.Group.GroupID;
+                    currentGroupId = book.Group.GroupID;
                 }
 
                 AppServiceBase<PublicationUtil>.Instance.ReorderPublicationGroup(orderList);
@@ -464,7 +463,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 // The list is rebuilt from stored data instead of removing one item, so groups,
                 // covers and order stay consistent.
                 ReorderBySwitchGroupModel();
-                this.PulicationGrouped();
+                this.PublicationGrouped();
 
                 if (IsGroupExpand && SelectedPublicationsInGroup != null)
                 {
@@ -493,7 +492,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             if (this.Publications != null)
             {
                 ReorderBySwitchGroupModel();
-                this.PulicationGrouped();
+                this.PublicationGrouped();
             }
         }
 
@@ -526,7 +525,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             // The display list is rebuilt so that any reorder made while expanded shows in the
             // collapsed view.
-            this.PulicationGrouped();
+            this.PublicationGrouped();
             IsGroupExpand = false;
         }
 

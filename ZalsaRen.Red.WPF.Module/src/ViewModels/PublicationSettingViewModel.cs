@@ -114,7 +114,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             {
                 // The stored font size is used directly as an index into FONTSIZE_LIST, so it must
                 // lie within that list's range.
-                var index = (int)AppServiceBase<SettingsUtil>.Instance.GetFontSize();
+                var index = AppServiceBase<SettingsUtil>.Instance.GetFontSize();
                 this.CurrentFont = HtmlTools.FONTSIZE_LIST[index];
 
                 if (this.CurrentFont.ID == 0)

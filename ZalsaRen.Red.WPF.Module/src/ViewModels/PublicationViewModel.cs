@@ -38,7 +38,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
       private Window GroupWindow;
 
-      private IEventAggregator evertAggregator;
+      private IEventAggregator eventAggregator;
 
 
       #region property
@@ -917,26 +917,26 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
       /// "3.00MB". The comparisons are strict, so exactly 1024 gives "1024B" and exactly 1048576
       /// gives "1024.00KB".
       /// </summary>
-      private String GetSizeLabel(long s)
+      private String GetSizeLabel(long bytes)
       {
-          long b, k;
-          decimal df;
-          b = 1024;
-          k = b * b;
+          long bytesPerKilobyte, bytesPerMegabyte;
+          decimal amount;
+          bytesPerKilobyte = 1024;
+          bytesPerMegabyte = bytesPerKilobyte * bytesPerKilobyte;
 
-          if (s > k)
+          if (bytes > bytesPerMegabyte)
           {
-              df = (decimal)s / new decimal(k);
-              return df.ToString("0.00") + "MB";
+              amount = (decimal)bytes / new decimal(bytesPerMegabyte);
+              return amount.ToString("0.00") + "MB";
           }
-          else if (s > 1024)
+          else if (bytes > bytesPerKilobyte)
           {
-              df = (decimal)s / new decimal(1024);
-              return df.ToString("0.00") + "KB";
+              amount = (decimal)bytes / new decimal(bytesPerKilobyte);
+              return amount.ToString("0.00") + "KB";
           }
           else
           {
-              return s + "B";
+              return bytes + "B";
           }
       }
 
@@ -994,7 +994,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
           this.GuideCardsDeleted = PublicationExtention.GetDeletedGuideCards(publication);
           this.GuideCardsUpdated = PublicationExtention.GetUpdatedGuideCards(publication);
           this.Description = publication.Description; 
-          this.CanShowInfo = (publication.PublicationStatus == PublicationStatusEnum.NotDownLoaded) ? false : true;
+          this.CanShowInfo = publication.PublicationStatus != PublicationStatusEnum.NotDownLoaded;
 
           this.LocalSize = publication.LocalSize;
           this.LocalSizeInfo = GetSizeLabel(this.LocalSize);
@@ -1021,7 +1021,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
           this.Group = publication.Group;
           this.ImageBase64String = ZalsaRen.Red.WPF.Module.Infrastructure.Helper.PublicationTools.Base64ToImage(publication.ImageBase64String);
           // A DPSI of exactly four characters marks a standard title. A null DpsiCode throws here.
-          this.IsStandard = publication.DpsiCode.Length == 4?true:false;
+          this.IsStandard = publication.DpsiCode.Length == 4;
           this.IsAdditionalTitle = publication.IsAdditionalTitle;
       }
 
@@ -1114,13 +1114,13 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
       private void SubscribeDownloadEvent()
       {
-          if (!EventAggregator.GetEvent<DownloadSucceedEvent>().Contains(DownloadSucceedEvent))
+          if (!EventAggregator.GetEvent<DownloadSucceedEvent>().Contains(OnDownloadSucceeded))
           {
-              EventAggregator.GetEvent<DownloadSucceedEvent>().Subscribe(DownloadSucceedEvent);
+              EventAggregator.GetEvent<DownloadSucceedEvent>().Subscribe(OnDownloadSucceeded);
           }
-          if (!EventAggregator.GetEvent<DownloadFailedEvent>().Contains(DownloadFailedEvent))
+          if (!EventAggregator.GetEvent<DownloadFailedEvent>().Contains(OnDownloadFailed))
           {
-              EventAggregator.GetEvent<DownloadFailedEvent>().Subscribe(DownloadFailedEvent);
+              EventAggregator.GetEvent<DownloadFailedEvent>().Subscribe(OnDownloadFailed);
           }
           if (!EventAggregator.GetEvent<CancelDownloadEvent>().Contains(CancelDownload))
           {
@@ -1160,7 +1160,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
       /// reacts. Group is saved and put back around UpdateData, so the group held before the call
       /// is the one kept afterwards.
       /// </summary>
-      private void DownloadSucceedEvent(DownloadStatue statue)
+      private void OnDownloadSucceeded(DownloadStatue statue)
       {
           if (statue.BookId == this.BookId)
           {
@@ -1182,7 +1182,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
       /// after DownloadFailed is set, so the Download and Update buttons stay hidden until the
       /// error is cleared.
       /// </summary>
-      private void DownloadFailedEvent(DownloadStatue statue)
+      private void OnDownloadFailed(DownloadStatue statue)
       {
           if (statue.BookId == this.BookId)
           {
@@ -1283,9 +1283,9 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
           // deserializes to null, the result is false.
           LoginUserDetails user = ZalsaRen.Red.Common.HelpClass.GlobalAccess.Instance.CurrentUserInfo;
         
-          String loaclDataPath=Path.Combine(GlobalAccess.DirectoryService.GetAppExternalRootPath(),"LocalData");
+          String localDataPath=Path.Combine(GlobalAccess.DirectoryService.GetAppExternalRootPath(),ConstantString.LocalDataFolder);
 
-          String userPath = Path.Combine(loaclDataPath, "UserAutoUpdateSetting.xml");
+          String userPath = Path.Combine(localDataPath, ConstantString.AutoUpdateXml);
 
           XmlSerialization<UserAutoUpdateTitleSetting> xml = new XmlSerialization<UserAutoUpdateTitleSetting>(userPath);
 
@@ -1306,19 +1306,19 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
       {
           get
           {
-              return evertAggregator ?? (evertAggregator = ZalsaRen.Red.Common.HelpClass.IoCContainer.Instance.ResolveInterface<IEventAggregator>());
+              return eventAggregator ?? (eventAggregator = ZalsaRen.Red.Common.HelpClass.IoCContainer.Instance.ResolveInterface<IEventAggregator>());
           }
       }
       /// <summary>
       /// Below 90 percent, the label shows bytes received against the total size. From 90 percent
       /// on it shows the installing text.
       /// </summary>
-      private void DownloadProgressChanged(int p, long s)
+      private void DownloadProgressChanged(int percent, long receivedBytes)
       {
-          this.DownloadProgressValue = p;
-          if (p < 90)
+          this.DownloadProgressValue = percent;
+          if (percent < 90)
           {
-              this.DownloadingLabel = GetSizeLabel(s) + " of " + this.SizeInfo;
+              this.DownloadingLabel = GetSizeLabel(receivedBytes) + " of " + this.SizeInfo;
           }
           else
           {

@@ -47,11 +47,11 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         private String currentUser;
         private String updateAvaliableCount;
         private ObservableCollection<PublicationViewModel> selectedPublicationsInGroup;
-        private IEventAggregator evertAggregator;
+        private IEventAggregator eventAggregator;
         private bool isGroupExpand;
         private string groupName;
         private ObservableCollection<RecentHistoryItem> historyPublications;
-        private Boolean IsGetBookRunning = false;
+        private Boolean isGetBookRunning = false;
         public String subtime = null;
         private ObservableCollection<PublicationViewModel> filtedPublications;
         private List<PublicationViewModel> publications;
@@ -79,8 +79,8 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             get
             {
-                return evertAggregator
-                       ?? (evertAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>());
+                return eventAggregator
+                       ?? (eventAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>());
             }
         }
 
@@ -204,8 +204,8 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                             RebuildPublicationByFilter(false);
                 }
 
-                Boolean isGrouped = AppServiceBase<SettingsUtil>.Instance.GetGroupMode();
-                if (isGrouped)
+                Boolean isGroupModeOn = AppServiceBase<SettingsUtil>.Instance.GetGroupMode();
+                if (isGroupModeOn)
                 {
                     int groupId = 0;
                     foreach (var book in publicationViewModels)
@@ -487,10 +487,6 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         {
             FilterData(false);
 
-            //Get the new update count
-            var newUpdateCount = Publications
-                .FindAll(c => c.PublicationStatus == PublicationStatusEnum.Current).Sum(s => s.UpdateCount);
-
             UpdateAvaliableCount = GetUpdateAvailableCount(
                 Publications
                     .FindAll(
@@ -498,18 +494,18 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                             .Select(x => x.BookId));
         }
 
-        private String GetUpdateAvailableCount(IEnumerable<Int32> books)
+        private String GetUpdateAvailableCount(IEnumerable<Int32> bookIds)
         {
             Int32 updatescount = 0;
 
-            if (books != null)
+            if (bookIds != null)
             {
                 // The badge counts distinct books in the Current state, not the sum of their
                 // updates. It shows an empty string when there are none.
-                updatescount = books.Distinct().Count();
+                updatescount = bookIds.Distinct().Count();
             }
             if (updatescount > 0)
-                return (updatescount).ToString();
+                return updatescount.ToString();
 
             return String.Empty;
         }
@@ -588,12 +584,12 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
             // Only one online fetch runs at a time. A repeated call returns after the offline
             // pass, and the ring stays as set above.
-            if (IsGetBookRunning)
+            if (isGetBookRunning)
             {
                 return;
             }
 
-            IsGetBookRunning = true;
+            isGetBookRunning = true;
             /*
              * Getting publication online
              */
@@ -619,9 +615,6 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                     }
                 }
 
-                newBooks.FindAll(
-                        c => c.PublicationStatus == PublicationStatusEnum.Current).Sum(s => s.UpdateCount);
-
                 UpdateAvaliableCount = GetUpdateAvailableCount(
                     newBooks
                         .FindAll(
@@ -644,7 +637,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
                 HasPublications = Publications != null && (Publications.Count(x => x.PublicationStatus != PublicationStatusEnum.Ready) > 0);
             }
 
-            IsGetBookRunning = false;
+            isGetBookRunning = false;
             IsProgressRingActive = false;
 
         }

@@ -39,12 +39,12 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
         public int GetHashCode(PublicationViewModel obj)
         {
-            if ((object)obj == null)
+            if (obj == null)
                 return 0;
 
             // The hash comes from ToString, so items that compare equal only fall into the same
             // bucket when their ToString output matches too.
-            return ((object)obj).ToString().GetHashCode();
+            return obj.ToString().GetHashCode();
         }
 
     }
@@ -67,10 +67,10 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
 
         public int GetHashCode(PublicationViewModel obj)
         {
-            if ((object)obj == null)
+            if (obj == null)
                 return 0;
 
-            return ((object)obj).ToString().GetHashCode();
+            return obj.ToString().GetHashCode();
         }
 
     }
@@ -86,7 +86,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
         private List<PublicationViewModel> publications;
         private ObservableCollection<PublicationViewModel> publicationsCollection;
         private string updateCount;
-        private IEventAggregator evertAggregator;
+        private IEventAggregator eventAggregator;
 
         protected IEventAggregator EventAggregator
         {
@@ -94,7 +94,7 @@ namespace ZalsaRen.Red.WPF.Module.ViewModels
             {
                 // Resolved from the container on first use and cached, so a view model built
                 // without injection still works.
-                return evertAggregator ?? (evertAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>());
+                return eventAggregator ?? (eventAggregator = IoCContainer.Instance.ResolveInterface<IEventAggregator>());
             }
         }
 
